@@ -2,6 +2,7 @@ using UnityEngine;
 using Cross;
 
 using Cross.Android;
+using ObveZa.MonoBehaviour.WWW.Json;
 
 public class BillingControllerCustom : BillingController {
 	public override void Success (JsonOperation jo) {

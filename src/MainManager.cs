@@ -779,7 +779,7 @@ public class MainManager : MonoBehaviour
 		}
 	}
 
-	public bool GetLanguageIsJapanese (bool buttonCheckFlag)
+	public bool GetLanguageIsJapanese (bool buttonCheckFlag = false)
 	{
 		if (buttonCheckFlag) {
 			return (PlayerPrefs.GetInt (settingButtonLanguageKey) == languageJapanese) ? true : false;

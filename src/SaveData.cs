@@ -14,7 +14,7 @@ public class SaveData : MonoBehaviour {
 		public string deviceId;
 
 		public List<int> stageStars;
-		public List<RankingManager.RankList.Rank> localScoreList;
+		public List<RankingManager.RankList.Rank> localScoreList = new List<RankingManager.RankList.Rank>();
 		public double playTime					= 0;
 		public int chancePoint					= 5;
 		public int loginTotal					= 0;

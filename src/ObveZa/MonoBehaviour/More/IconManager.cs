@@ -116,7 +116,7 @@ namespace ObveZa.MonoBehaviour.More {
 				Debug.Log("urlが設定されていません。");
 			} else {
 				// NOTE : urlが空でない時
-				WWW www = new WWW(url);
+				UnityEngine.WWW www = new UnityEngine.WWW(url);
 				while(www != null) {
 					if(www.isDone) {
 						if(string.IsNullOrEmpty(www.error)) {
@@ -147,7 +147,7 @@ namespace ObveZa.MonoBehaviour.More {
 				Debug.Log("iconが設定されていません。");
 			} else {
 				// NOTE : iconが空でない時
-				WWW www = new WWW(icon);
+				UnityEngine.WWW www = new UnityEngine.WWW(icon);
 				while(www != null) {
 					if(www.isDone) {
 						if(string.IsNullOrEmpty(www.error)) {

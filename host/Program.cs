@@ -1,0 +1,100 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+// The host: does what Unity did for the game. It registers the scene builders, loads the first scene,
+// runs frames at a fixed step and passes the commands typed on standard input to the game.
+public static class Program {
+
+	public static int Main (string[] args) {
+		int seed = 0;
+		string data = Path.Combine (Environment.CurrentDirectory, "save");
+		for (int i = 0; i + 1 < args.Length; i++) {
+			if (args[i] == "--seed") seed = int.Parse (args[++i]);
+			else if (args[i] == "--data") data = args[++i];
+		}
+		Directory.CreateDirectory (data);
+		Start (data, seed);
+		Run (Console.In);
+		return 0;
+	}
+
+	public static void Start (string data, int seed) {
+		EngineLoop.Reset (data, seed);
+		Scenes.Register ();
+		EngineLoop.LoadLevel ("ModeSelect");
+		EngineLoop.Run (60);
+	}
+
+	public static void Run (TextReader input) {
+		string line;
+		while ((line = input.ReadLine ()) != null) {
+			string[] w = line.Trim ().Split (new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			if (w.Length == 0 || w[0].StartsWith ("#")) continue;
+			if (w[0] == "quit") break;
+			if (!Command (w)) Console.WriteLine ("? " + line);
+		}
+		EngineLoop.Quit ();
+	}
+
+	public static bool Command (string[] w) {
+		switch (w[0]) {
+		case "tap":
+			Input.SetTouch (new Vector2 (float.Parse (w[1]), float.Parse (w[2])));
+			EngineLoop.Frame ();
+			Input.EndTouch ();
+			EngineLoop.Run (2);
+			return true;
+		case "hold":
+			Input.SetTouch (new Vector2 (float.Parse (w[1]), float.Parse (w[2])));
+			EngineLoop.Run (2);
+			return true;
+		case "release":
+			Input.EndTouch ();
+			EngineLoop.Run (2);
+			return true;
+		case "click":
+			GameObject target = EngineLoop.Objects.FirstOrDefault (o => o.activeInHierarchy && o.name == w[1]);
+			if (target == null) {
+				Console.WriteLine ("no active object " + w[1]);
+				return true;
+			}
+			target.SendMessage ("OnClick", SendMessageOptions.DontRequireReceiver);
+			EngineLoop.Run (2);
+			return true;
+		case "back":
+			Input.PressKey (KeyCode.Escape);
+			EngineLoop.Run (2);
+			return true;
+		case "wait":
+			EngineLoop.Run (w.Length > 1 ? int.Parse (w[1]) : 30);
+			return true;
+		case "screen":
+			PrintScreen ();
+			return true;
+		case "pause":
+			EngineLoop.Pause (true);
+			EngineLoop.Frame ();
+			return true;
+		case "resume":
+			EngineLoop.Pause (false);
+			EngineLoop.Frame ();
+			return true;
+		}
+		return false;
+	}
+
+	static string PathOf (Transform t) {
+		return t.parent == null ? t.name : PathOf (t.parent) + "/" + t.name;
+	}
+
+	public static void PrintScreen () {
+		foreach (GameObject o in EngineLoop.Objects.Where (o => o.activeInHierarchy).ToList ()) {
+			UILabel label = o.GetComponent<UILabel> ();
+			if (label != null && label.enabled) Console.WriteLine ("label  " + PathOf (o.transform) + ": " + label.text);
+			UISprite sprite = o.GetComponent<UISprite> ();
+			if (sprite != null && sprite.enabled) Console.WriteLine ("sprite " + PathOf (o.transform) + ": " + sprite.spriteName);
+		}
+	}
+}

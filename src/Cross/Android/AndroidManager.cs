@@ -1,0 +1,4 @@
+namespace Cross.Android {
+	public class AndroidManager : Singleton<AndroidManager> {
+	}
+}

@@ -1,0 +1,4 @@
+public enum HistoryActionTypes {
+	UserLogIn = 0,
+	PlayUnlockTime = 6,
+}

@@ -1,0 +1,6 @@
+public enum IncentiveType {
+	None = 0,
+	ContinuePointAdd = 1,
+	ChancePointAdd = 2,
+	DiamondPointAdd = 3,
+}

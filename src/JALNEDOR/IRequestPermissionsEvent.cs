@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+namespace JALNEDOR
+{
+	public interface IRequestPermissionsEvent
+	{
+		void Success(List<Permission> permissions);
+
+		void Failure(List<Permission> permissions);
+	}
+}

@@ -1,0 +1,2 @@
+namespace ObveZa.Basic.String {
+}

@@ -1,0 +1,136 @@
+// Stand-in for UnityEngine (Unity 4): AndroidJavaObject/AndroidJavaClass, the Android device and its plug-ins; the com.obveza plug-ins answer as UnitySendMessage would, on the next frame.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine {
+	public class AndroidJavaObject : IDisposable {
+		protected string className;
+		Dictionary<string, object> fields = new Dictionary<string, object> ();
+		string manager, id;
+
+		protected AndroidJavaObject () {
+		}
+
+		public AndroidJavaObject (string className, params object[] args) {
+			this.className = className;
+			Console.WriteLine ("AndroidJava: new " + className + "(" + Format (args) + ")");
+		}
+
+		public void Call (string methodName, params object[] args) {
+			Invoke (methodName, args);
+		}
+
+		public T Call<T> (string methodName, params object[] args) {
+			Invoke (methodName, args);
+			return Answer<T> (methodName);
+		}
+
+		public void CallStatic (string methodName, params object[] args) {
+			Invoke (methodName, args);
+		}
+
+		public T CallStatic<T> (string methodName, params object[] args) {
+			Invoke (methodName, args);
+			return Answer<T> (methodName);
+		}
+
+		public T Get<T> (string fieldName) {
+			object value;
+			return fields.TryGetValue (fieldName, out value) ? (T)value : Answer<T> (fieldName);
+		}
+
+		public T GetStatic<T> (string fieldName) {
+			return Get<T> (fieldName);
+		}
+
+		public void Set<T> (string fieldName, T value) {
+			fields[fieldName] = value;
+		}
+
+		public void Dispose () {
+		}
+
+		public override string ToString () {
+			return className;
+		}
+
+		T Answer<T> (string name) {
+			if (typeof (T) == typeof (AndroidJavaObject))
+				return (T)(object)new AndroidJavaObject { className = className + "." + name };
+			object value = null;
+			switch (name) {
+			case "getCountry": value = SystemInfo.country; break;
+			case "getSimCountryIso": value = SystemInfo.country.ToLowerInvariant (); break;
+			case "getLanguage": value = SystemInfo.language; break;
+			case "getMacAddress": value = "02:" + string.Join (":", Enumerable.Range (0, 5).Select (i => SystemInfo.deviceUniqueIdentifier.Substring (i * 2, 2))); break;
+			case "getString": value = SystemInfo.deviceUniqueIdentifier.Substring (0, 16); break;
+			case "MODEL": value = SystemInfo.deviceModel; break;
+			}
+			return value is T ? (T)value : default (T);
+		}
+
+		void Invoke (string methodName, object[] args) {
+			Console.WriteLine ("AndroidJava: " + className + "." + methodName + "(" + Format (args) + ")");
+			if (className == "com.obveza.runtimepermissions.RuntimePermissions" && methodName == "requestPermissions") {
+				string[] permissions = (string[])args[5];
+				if (permissions.Length == 0)
+					AndroidMessages.Send ((string)args[1], "OnNoPermissionsRoot", null);
+				else
+					AndroidMessages.Send ((string)args[1], "OnRequestPermissionsResultRoot", string.Join (";", permissions.Select (p => p + ",0")));
+			} else if (className.StartsWith ("com.obveza.ad.")) {
+				if (methodName == "load") {
+					manager = (string)args[0];
+					id = (string)args[1];
+					AndroidMessages.Send (manager, "OnLoadSuccess", id);
+					if (args[2] is bool && (bool)args[2])
+						methodName = "show";
+				}
+				if (methodName == "show") {
+					AndroidMessages.Send (manager, "OnShowSuccess", id);
+					if (className.Contains ("Interstitial"))
+						methodName = "close";
+				}
+				if (methodName == "close")
+					AndroidMessages.Send (manager, "OnCloseSuccess", id);
+			}
+		}
+
+		static string Format (object[] args) {
+			return string.Join (", ", args.Select (a => a == null ? "null" : a is string[] ? "[" + string.Join (", ", (string[])a) + "]" : a.ToString ()));
+		}
+	}
+
+	public class AndroidJavaClass : AndroidJavaObject {
+		public AndroidJavaClass (string className) {
+			this.className = className;
+		}
+	}
+
+	class AndroidMessages : MonoBehaviour {
+		const string Name = "AndroidJavaMessages";
+		static AndroidMessages current;
+		List<string[]> pending = new List<string[]> ();
+
+		public static void Send (string gameObjectName, string methodName, string value) {
+			if (gameObjectName == null)
+				return;
+			if (current == null || GameObject.Find (Name) != current.gameObject) {
+				GameObject gameObject = new GameObject (Name);
+				DontDestroyOnLoad (gameObject);
+				current = gameObject.AddComponent<AndroidMessages> ();
+			}
+			current.pending.Add (new string[] { gameObjectName, methodName, value });
+		}
+
+		void Update () {
+			List<string[]> messages = pending;
+			pending = new List<string[]> ();
+			foreach (string[] message in messages) {
+				GameObject target = GameObject.Find (message[0]);
+				if (target != null)
+					target.SendMessage (message[1], message[2], SendMessageOptions.DontRequireReceiver);
+			}
+		}
+	}
+}
