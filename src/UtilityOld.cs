@@ -268,6 +268,7 @@ public class UtilityOld : MonoBehaviour
 				GameObject target = g.transform.GetChild(i).gameObject; 
 				if(target != null ) 
 				{	 
+					if(target.renderer != null) {target.renderer.enabled = true;} 
 					if(target.GetComponent<UISprite>() != null) {target.GetComponent<UISprite>().enabled = true;} 
 					else if(target.GetComponent<UISlicedSprite>() != null) {target.GetComponent<UISlicedSprite>().enabled = true;} 
 					else if(target.GetComponent<UIFilledSprite>() != null) {target.GetComponent<UIFilledSprite>().enabled = true;} 
@@ -322,7 +323,7 @@ public class UtilityOld : MonoBehaviour
 			text = StringReplace(text, StringUnion("<",  tag, ">", textList[textList.Count-1], "</",  tag, ">"), string.Empty, 1); 
 			if(HasString(text, StringUnion("<",  tag, ">", textList[textList.Count-1], "</",  tag, ">")) && !string.IsNullOrEmpty (text)) 
 			{ 
-				string[] strArray = GetTagStringHas(text, tag); 
+				string[] strArray = GetTagString(text, tag); 
 				if(textList != null && textList.Count > 0 && strArray != null && strArray.Length > 0) 
 				{ 
 					for(int i = 0; i != strArray.Length; i++) 

@@ -87,7 +87,8 @@ namespace JALNEDOR
 
 				int result = -1;
 				if (values.Length > 1)
-					int.TryParse(values[1], out result);
+					if (!int.TryParse(values[1], out result))
+						result = -1;
 
 				if (result == 0)
 					successList.Add(permission.ToPermission());

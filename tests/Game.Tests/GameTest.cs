@@ -1,5 +1,8 @@
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -13,6 +16,7 @@ public abstract class GameTest : IDisposable {
 
 	protected GameTest () {
 		dataPath = Path.Combine (Path.GetTempPath (), "bubble-test-" + Guid.NewGuid ().ToString ("N"));
+		Environment.SetEnvironmentVariable ("GAME_SERVER", "http://127.0.0.1:1");
 		Fresh (dataPath);
 	}
 
@@ -25,10 +29,38 @@ public abstract class GameTest : IDisposable {
 		WorldManager.worldMode = WorldManager.Mode.Normal;
 		Score.currentValueTotal = 0;
 		Global.deviceId = string.Empty;
+		Global.country = string.Empty;
 		Array.Clear (BubbleManager.itemUseFlag, 0, BubbleManager.itemUseFlag.Length);
 	}
 
+	// Runs frames until the condition holds (requests to the server stand-in answer on other threads).
+	protected static bool RunUntil (Func<bool> condition, int frames = 600) {
+		for (int i = 0; i < frames && !condition (); i++) {
+			EngineLoop.Frame ();
+			System.Threading.Thread.Sleep (2);
+		}
+		return condition ();
+	}
+
+	Process server;
+	// The server stand-in's printed lines, one per request (lock it to read).
+	protected readonly System.Collections.Generic.List<string> serverLines = new System.Collections.Generic.List<string> ();
+
+	// Starts the game server stand-in on a free port of this machine and points the game at it.
+	protected void StartServer () {
+		TcpListener free = new TcpListener (IPAddress.Loopback, 0);
+		free.Start ();
+		int port = ((IPEndPoint)free.LocalEndpoint).Port;
+		free.Stop ();
+		server = Process.Start (new ProcessStartInfo ("dotnet", Path.Combine (AppContext.BaseDirectory, "GameServer.dll") + " " + port) { RedirectStandardOutput = true });
+		server.OutputDataReceived += (sender, e) => { lock (serverLines) if (e.Data != null) serverLines.Add (e.Data); };
+		server.BeginOutputReadLine ();
+		System.Threading.SpinWait.SpinUntil (() => { lock (serverLines) return serverLines.Count > 0; }, 10000);
+		Environment.SetEnvironmentVariable ("GAME_SERVER", "http://127.0.0.1:" + port);
+	}
+
 	public void Dispose () {
+		if (server != null) server.Kill ();
 		EngineLoop.Reset (Path.GetTempPath (), 0);
 		try { Directory.Delete (dataPath, true); } catch (IOException) { }
 	}

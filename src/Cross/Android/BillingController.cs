@@ -8,7 +8,6 @@ namespace Cross.Android {
 		public const string BillingRecordUrl = "https://api.example/bubble6web/rest/shop/insertBillingRecord";
 
 		private static int userId;
-		private static bool subscribed;
 		public string publicKey;
 		public BillingProductId billingProductId;
 
@@ -16,23 +15,11 @@ namespace Cross.Android {
 			BillingController.userId = userId;
 		}
 
-		static void Subscribe () {
-			if (subscribed) {
-				return;
-			}
-			subscribed = true;
-			GoogleIABManager.billingSupportedEvent += BillingManager.BillingSupportedEvent;
-			GoogleIABManager.billingNotSupportedEvent += BillingManager.BillingNotSupportedEvent;
-			GoogleIABManager.purchaseSucceededEvent += BillingManager.PurchaseSucceededEvent;
-			GoogleIABManager.purchaseFailedEvent += BillingManager.PurchaseFailedEvent;
-		}
-
 		void OnClick () {
 			OnClickExecute ();
 		}
 
 		protected virtual void OnClickExecute () {
-			Subscribe ();
 			BillingManager.Initialize (publicKey, Purchase, Cancel);
 		}
 

@@ -1,4 +1,3 @@
-using System.Globalization;
 using System.Net.NetworkInformation;
 using UnityEngine;
 
@@ -19,7 +18,7 @@ namespace Cross.Android {
 				return string.Empty;
 			}
 		}
-		public static string CountryCode { get { return RegionInfo.CurrentRegion.TwoLetterISORegionName; } }
+		public static string CountryCode { get { return new AndroidJavaClass (ClassName).CallStatic<string> ("getCountry"); } }
 		public static string CountryCodeSim { get { return new AndroidJavaClass (ClassName).CallStatic<string> ("getSimCountryIso"); } }
 		public static string CountryCodeSimOrLanguage {
 			get {

@@ -66,6 +66,8 @@ namespace UnityEngine {
 			case "getMacAddress": value = "02:" + string.Join (":", Enumerable.Range (0, 5).Select (i => SystemInfo.deviceUniqueIdentifier.Substring (i * 2, 2))); break;
 			case "getString": value = SystemInfo.deviceUniqueIdentifier.Substring (0, 16); break;
 			case "MODEL": value = SystemInfo.deviceModel; break;
+			case "getVersionCode": value = 25; break;
+			case "getVersionName": value = "2"; break;
 			}
 			return value is T ? (T)value : default (T);
 		}

@@ -60,6 +60,7 @@ namespace UnityEngine {
 		public static IEnumerable<GameObject> Objects { get { return objects.Where (o => o).ToArray (); } }
 
 		public static void Reset (string dataPath, int seed) {
+			System.Text.Encoding.RegisterProvider (System.Text.CodePagesEncodingProvider.Instance);
 			building = inFrame = false;
 			foreach (GameObject go in objects.ToArray ()) if (go && go.transform.parent == null) Object.DestroyImmediate (go);
 			objects.Clear ();

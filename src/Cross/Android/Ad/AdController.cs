@@ -662,6 +662,7 @@ namespace Cross.Android.Ad {
 			
 			// 広告IDを登録
 			AdManager.RegisterAdController(this);
+			AddAdControllerList(this);
 			
 			// ロード済み状態
 			IsLoaded = false;
@@ -876,7 +877,7 @@ namespace Cross.Android.Ad {
 		/// </summary>
 		public void Show() {
 			
-			Show(null, showProgress, showLimit, showTimeOut, Utility.Japanese ? alertDialogJapanese : alertDialogEnglish);
+			Show(ShowEvent, showProgress, showLimit, showTimeOut, Utility.Japanese ? alertDialogJapanese : alertDialogEnglish);
 			
 		}
 		

@@ -6,7 +6,15 @@ namespace ObveZa.Android.Billing {
 		static System.Action billingNotSupportedEvent;
 		static System.Action<Prime31.GooglePurchase> purchaseSucceededEvent;
 		static System.Action purchaseFailedEvent;
+		static bool listening;
 		public static void Initialize(string publicKey, System.Action success, System.Action failure) {
+			if(!listening) {
+				listening = true;
+				Prime31.GoogleIABManager.billingSupportedEvent += BillingSupportedEvent;
+				Prime31.GoogleIABManager.billingNotSupportedEvent += BillingNotSupportedEvent;
+				Prime31.GoogleIABManager.purchaseSucceededEvent += PurchaseSucceededEvent;
+				Prime31.GoogleIABManager.purchaseFailedEvent += PurchaseFailedEvent;
+			}
 			billingSupportedEvent = success;
 			billingNotSupportedEvent = failure;
 			Prime31.GoogleIAB.init(publicKey);
