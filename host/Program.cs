@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using UnityEngine;
 
 // The host: does what Unity did for the game. It registers the scene builders, loads the first scene,
@@ -24,7 +25,15 @@ public static class Program {
 		EngineLoop.Reset (data, seed);
 		Scenes.Register ();
 		EngineLoop.LoadLevel ("ModeSelect");
-		EngineLoop.Run (60);
+		Frames (60);
+	}
+
+	// one millisecond of real time a frame lets the game server's replies arrive while the game runs
+	static void Frames (int count) {
+		for (int i = 0; i < count; i++) {
+			EngineLoop.Frame ();
+			Thread.Sleep (1);
+		}
 	}
 
 	public static void Run (TextReader input) {
@@ -44,15 +53,15 @@ public static class Program {
 			Input.SetTouch (new Vector2 (float.Parse (w[1]), float.Parse (w[2])));
 			EngineLoop.Frame ();
 			Input.EndTouch ();
-			EngineLoop.Run (2);
+			Frames (2);
 			return true;
 		case "hold":
 			Input.SetTouch (new Vector2 (float.Parse (w[1]), float.Parse (w[2])));
-			EngineLoop.Run (2);
+			Frames (2);
 			return true;
 		case "release":
 			Input.EndTouch ();
-			EngineLoop.Run (2);
+			Frames (2);
 			return true;
 		case "click":
 			GameObject target = EngineLoop.Objects.FirstOrDefault (o => o.activeInHierarchy && o.name == w[1]);
@@ -61,14 +70,14 @@ public static class Program {
 				return true;
 			}
 			target.SendMessage ("OnClick", SendMessageOptions.DontRequireReceiver);
-			EngineLoop.Run (2);
+			Frames (2);
 			return true;
 		case "back":
 			Input.PressKey (KeyCode.Escape);
-			EngineLoop.Run (2);
+			Frames (2);
 			return true;
 		case "wait":
-			EngineLoop.Run (w.Length > 1 ? int.Parse (w[1]) : 30);
+			Frames (w.Length > 1 ? int.Parse (w[1]) : 30);
 			return true;
 		case "screen":
 			PrintScreen ();
