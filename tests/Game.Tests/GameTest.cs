@@ -33,6 +33,13 @@ public abstract class GameTest : IDisposable {
 		Array.Clear (BubbleManager.itemUseFlag, 0, BubbleManager.itemUseFlag.Length);
 	}
 
+	// Builds a scene with the host's own builders, as the host does, and runs its first frames.
+	protected static void Load (string scene, int frames = 5) {
+		Scenes.Register ();
+		EngineLoop.LoadLevel (scene);
+		EngineLoop.Run (frames);
+	}
+
 	// Runs frames until the condition holds (requests to the server stand-in answer on other threads).
 	protected static bool RunUntil (Func<bool> condition, int frames = 600) {
 		for (int i = 0; i < frames && !condition (); i++) {
