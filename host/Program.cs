@@ -103,7 +103,9 @@ public static class Program {
 			UILabel label = o.GetComponent<UILabel> ();
 			if (label != null && label.enabled) Console.WriteLine ("label  " + PathOf (o.transform) + ": " + label.text);
 			UISprite sprite = o.GetComponent<UISprite> ();
-			if (sprite != null && sprite.enabled) Console.WriteLine ("sprite " + PathOf (o.transform) + ": " + sprite.spriteName);
+			if (sprite != null && sprite.enabled) Console.WriteLine ("sprite " + PathOf (o.transform) + ": " + sprite.spriteName + (sprite is UIFilledSprite ? " fill " + sprite.fillAmount.ToString ("0.00") : ""));
+			TextMesh mesh = o.GetComponent<TextMesh> ();
+			if (mesh != null) Console.WriteLine ("text   " + PathOf (o.transform) + ": " + mesh.text);
 		}
 	}
 }

@@ -435,7 +435,7 @@ public static class Scenes {
 			c.levelLabel = Obj ("Level", ui, -250f, 440f).AddComponent<TextMesh> ();
 			c.levelLabel.text = "1";
 			c.ClearLogo = Sprite ("LevelClearLogo", ui, "logo_level_up", 0f, 800f).gameObject;
-			c.levelUpScore = new int[] { 500, 1000, 1500, 2000, 3000 };
+			c.levelUpScore = new int[] { 100, 200, 300, 400, 500 };
 			c.levelUpAddTimerSpeed = 0.1f;
 			c.maxTimerSpeed = 2f;
 		}
@@ -535,7 +535,7 @@ public static class Scenes {
 			rw.retryButton.nextSceneSame = true;
 			Button ("StageBackButton", rw.window.transform, "back", 0f, -200f, "ModeSelect");
 		}
-		rw.starBase = Sprite ("StarBase", rw.window.transform, "star_1", 100f, 150f).gameObject;
+		rw.starBase = Sprite ("StarBase", rw.window.transform, "star_1", 100f, 150f, stageMode).gameObject;
 		Obj ("StarSound", rw.starBase.transform).AddComponent<AudioSource> ();
 		rw.starWaku = Sprite ("StarWaku", rw.window.transform, "star_frame", 0f, 150f).gameObject;
 

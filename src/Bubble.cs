@@ -107,6 +107,7 @@ public class Bubble : MonoBehaviour {
                 }
                 break;
             case Status.Shot:
+                if (hitCollectFlag) break;
                 transform.localPosition += new Vector3(posMoveX * Time.smoothDeltaTime,
                         posMoveY * Time.smoothDeltaTime, 0);
                 if (transform.localPosition.x - bubbleManager.bubbleOffsetX / 2 < -240.0f)
@@ -193,7 +194,7 @@ public class Bubble : MonoBehaviour {
 
     void LateUpdate()
     {
-        if (hitCollectFlag)
+        if (hitCollectFlag && this == bubbleManager.nextBubble)
         {
             hitCollectFlag = false;
             posMoveX = 0;

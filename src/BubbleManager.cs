@@ -651,7 +651,6 @@ public class BubbleManager : MonoBehaviour {
 			if (!bubbles[y, x].diamondSprite.gameObject.activeSelf) {
 				bubbles[y, x].diamondSprite.gameObject.SetActive(true);
 			}
-			bubbleNum[bubbles[y, x].bubbleColor] ++;
 			randomBubbles.Add(bubbles[y, x]);
 			break;
 		case 'u':
@@ -675,7 +674,6 @@ public class BubbleManager : MonoBehaviour {
 			if (!bubbles[y, x].diamondSprite.gameObject.activeSelf) {
 				bubbles[y, x].diamondSprite.gameObject.SetActive(true);
 			}
-			bubbleNum[bubbles[y, x].bubbleColor] ++;
 			randomBotherBubbles.Add(bubbles[y, x]);
 			break;
 		case 't':
@@ -1635,6 +1633,7 @@ public class BubbleManager : MonoBehaviour {
 		if (!bInfection) {
 			checkBubble(x, y, bubbles [y, x].bubbleColor);
 		}
+		bInfection = false;
 		releaseBubble();
 		checkBubbleColorful (x, y);
 		SetTimeLimitBubbles();
@@ -1739,6 +1738,7 @@ public class BubbleManager : MonoBehaviour {
 				fallBubbles [y, x].diamondSprite.gameObject.SetActive (true);
 			}
 			diamondNum --;
+			bubbles[y, x].diamondFlag = false;
 			fallBubbles[y, x].FallTweenStart();
 		} else {
 			if (fallBubbles [y, x].diamondSprite.gameObject.activeSelf) {
@@ -1813,6 +1813,7 @@ public class BubbleManager : MonoBehaviour {
 				fallBubbles [y, x].diamondSprite.gameObject.SetActive (true);
 			}
 			diamondNum --;
+			bubbles[y, x].diamondFlag = false;
 		} else {
 			if (fallBubbles [y, x].diamondSprite.gameObject.activeSelf) {
 				fallBubbles [y, x].diamondSprite.gameObject.SetActive(false);

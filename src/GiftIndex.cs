@@ -137,10 +137,10 @@ public class GiftIndex : MonoBehaviour {
 			//ステージ解放
 			for(int i = 1; i <= elementVolume; i++) {
 				SaveData.instance.StageSave((int)WorldManager.Mode.Normal, i, elementId);
-				if(SaveData.instance.data.stageStars.Count < i + 1) {
+				if(SaveData.instance.data.stageStars.Count < i) {
 					SaveData.instance.data.stageStars.Add(elementId);
 				} else {
-					SaveData.instance.data.stageStars[i] = elementId;
+					SaveData.instance.data.stageStars[i - 1] = elementId;
 				}
 			}
 			WorldManager.worldMode = WorldManager.Mode.Normal;
@@ -151,10 +151,10 @@ public class GiftIndex : MonoBehaviour {
 			//難しいステージ解放
 			for(int i = 1; i <= elementVolume; i++) {
 				SaveData.instance.StageSave((int)WorldManager.Mode.Difficult, i, elementId);
-				if(SaveData.instance.stageStarsData.difficult.Count < i + 1) {
+				if(SaveData.instance.stageStarsData.difficult.Count < i) {
 					SaveData.instance.stageStarsData.difficult.Add(elementId);
 				} else {
-					SaveData.instance.stageStarsData.difficult[i] = elementId;
+					SaveData.instance.stageStarsData.difficult[i - 1] = elementId;
 				}
 			}
 			WorldManager.worldMode = WorldManager.Mode.Difficult;
@@ -165,10 +165,10 @@ public class GiftIndex : MonoBehaviour {
 			//水曜限定ステージ解放
 			for(int i = 1; i <= elementVolume; i++) {
 				SaveData.instance.StageSave((int)WorldManager.Mode.Wednesday, i, elementId);
-				if(SaveData.instance.stageStarsData.wednesday.Count < i + 1) {
+				if(SaveData.instance.stageStarsData.wednesday.Count < i) {
 					SaveData.instance.stageStarsData.wednesday.Add(elementId);
 				} else {
-					SaveData.instance.stageStarsData.wednesday[i] = elementId;
+					SaveData.instance.stageStarsData.wednesday[i - 1] = elementId;
 				}
 			}
 			WorldManager.worldMode = WorldManager.Mode.Wednesday;

@@ -498,6 +498,8 @@ public class MainManager : MonoBehaviour
 		informationDialog.text = attribute.message;
 		informationDialogPositiveObject.transform.localPosition = positivePos;
 		informationDialogNegativeObject.transform.localPosition = negativePos;
+		informationDialogPositiveObject.SetActive (true);
+		informationDialogNegativeObject.SetActive (true);
 		Vector3 pos;
 		if (string.IsNullOrEmpty (attribute.textOk) || attribute.textCode == (int)IncentiveDialogTextCodeType.Neutral) {
 			informationDialogPositiveObject.SetActive (false);

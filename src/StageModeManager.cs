@@ -67,8 +67,6 @@ public class StageModeManager : GameManager
 
 	void Awake()
 	{
-		InitAnalytics();
-
 		if(endlessFlag)
 		{
 			if(StageData.stageNumber <= 0)
@@ -77,6 +75,7 @@ public class StageModeManager : GameManager
 			}
 			WorldManager.worldMode = WorldManager.Mode.Normal;
 		}
+		InitAnalytics();
 
 		MainManager.instance.AllSpriteTranslationJapanese();
 	}
@@ -282,6 +281,8 @@ public class StageModeManager : GameManager
 						continueYesButton.spriteName = "logo_1";
 						continueNoButton.spriteName = "logo_31";
 					}
+					countDown.Init();
+					continueWindow.text = MainManager.instance.GetLanguageIsJapanese(false) ? message1Jp : message1En;
 					continueWindow.openFlag = true;
 				}
 				else

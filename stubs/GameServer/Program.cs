@@ -22,6 +22,9 @@ static class Program {
 	static Dictionary<string, int> users = new Dictionary<string, int> ();
 	static Dictionary<string, DateTime> lastBonus = new Dictionary<string, DateTime> ();
 	static Dictionary<string, Dictionary<int, DateTime>> taken = new Dictionary<string, Dictionary<int, DateTime>> ();
+	// The last id issued, and how far the server's clock is set from this machine's (POST /server/clock now=yyyy-MM-dd HH:mm:ss).
+	static string lastIssued;
+	static TimeSpan clockOffset;
 	static Regex iconPath = new Regex ("^/MORE_ZS89HW97TR/330_JewelPopDeluxe/Icon/Icon_[0-9]+/(url\\.txt|icon\\.png)$");
 	static byte[] iconPng = Png (16, 16);
 
@@ -107,7 +110,7 @@ static class Program {
 	// The JSON answer for a path, or null when the path is unknown.
 	static JsonNode Answer (string path, NameValueCollection fields, ref int status, out string summary) {
 		string device = fields["device_id"] ?? "";
-		DateTime now = DateTime.Now;
+		DateTime now = DateTime.Now + clockOffset;
 		if (path.StartsWith ("/bubble6web/rest/shop/")) {
 			summary = "recorded";
 			return new JsonObject ();
@@ -121,6 +124,7 @@ static class Program {
 				if (lastBonus.Remove ("", out DateTime firstBonus)) {
 					lastBonus[device] = firstBonus;
 				}
+				lastIssued = device;
 			}
 			if (!users.TryGetValue (device, out int userId)) {
 				userId = nextUserId++;
@@ -143,6 +147,10 @@ static class Program {
 			summary = "incentive_list " + incentives.Length + " for disp_type " + dispType;
 			return new JsonObject { ["incentive_list"] = new JsonArray (incentives) };
 		case "/bubble6web/rest/user/checkUtil":
+			// ...or after it was issued, while the game still sends no id: the bonus goes with that newest id.
+			if (device == "" && lastIssued != null && !lastBonus.ContainsKey (lastIssued)) {
+				device = lastIssued;
+			}
 			bool known = lastBonus.TryGetValue (device, out DateTime last);
 			int bonus = !known || last < now.Date ? 1 : 0;
 			int renzoku = bonus == 1 && known && last == now.Date.AddDays (-1) ? 1 : 0;
@@ -197,6 +205,10 @@ static class Program {
 			}
 			mine[presentId] = now;
 			summary = "present " + presentId + " moved to history";
+			return new JsonObject ();
+		case "/server/clock":
+			clockOffset = DateTime.ParseExact (fields["now"], "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) - DateTime.Now;
+			summary = "clock set to " + fields["now"];
 			return new JsonObject ();
 		case "/bubble6web/rest/history/insertUserAction":
 		case "/bubble6web/rest/history/insertUserLogin":

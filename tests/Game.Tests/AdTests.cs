@@ -141,8 +141,7 @@ public class AdTests : GameTest, IDisposable {
 
 	[Fact]
 	public void BackKeyOnThePersistentObjectShowsTheQuitDialogWhosePositiveButtonQuits () {
-		new GameObject ("Manager").AddComponent<Cross.Android.AndroidBackButton> ();
-		EngineLoop.Run (1);
+		Load ("ModeSelect");
 		string[] args = BackKeyThenTapPositive ("com.obveza.cross.AlertDialog.show(");
 		Assert.Equal (new[] { "Manager", "Positive" }, args[4..6]);
 		Assert.Equal (1, Application.quitCount);

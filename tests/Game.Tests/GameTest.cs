@@ -20,12 +20,17 @@ public abstract class GameTest : IDisposable {
 		Fresh (dataPath);
 	}
 
+	static readonly string[] shippedStages = StageData.data;
+
 	protected static void Fresh (string path) {
 		EngineLoop.Reset (path, 1);
 		Application.quitCount = 0;
 		Prime31.GoogleIAB.testPurchaseAnswer = null;
 		typeof (SaveData).GetField ("initFlag", BindingFlags.Static | BindingFlags.NonPublic).SetValue (null, true);
 		StageData.stageNumber = 1;
+		StageData.data = shippedStages;
+		typeof (StageModeManager).GetField ("firstClearFlag", BindingFlags.Static | BindingFlags.NonPublic).SetValue (null, false);
+		typeof (StageSelectManager).GetField ("nextStageMotionFlag", BindingFlags.Static | BindingFlags.NonPublic).SetValue (null, false);
 		WorldManager.worldMode = WorldManager.Mode.Normal;
 		Score.currentValueTotal = 0;
 		Global.deviceId = string.Empty;

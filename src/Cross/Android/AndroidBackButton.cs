@@ -18,7 +18,7 @@ namespace Cross.Android {
 		}
 
 		void Positive (string value) {
-			Application.Quit ();
+			MainManager.instance.ApplicationQuit ();
 		}
 	}
 }

@@ -40,10 +40,28 @@ public class iTween : MonoBehaviour {
 	}
 
 	static void Launch (GameObject target, Hashtable args, Kind kind) {
+		foreach (iTween running in target.GetComponents<iTween> ()) {
+			if (running.kind == kind && (!running.started || running.runningTime < running.time) && Same (running.args, args)) {
+				return;
+			}
+		}
 		iTween tween = target.AddComponent<iTween> ();
 		tween.kind = kind;
 		tween.args = new Hashtable (args);
 		tween.isLocal = kind == Kind.Scale || (args.ContainsKey ("islocal") && (bool)args["islocal"]);
+	}
+
+	// a tween identical to one still running on the object is dropped (the game calls some every frame)
+	static bool Same (Hashtable a, Hashtable b) {
+		if (a.Count != b.Count) {
+			return false;
+		}
+		foreach (DictionaryEntry e in b) {
+			if (!a.ContainsKey (e.Key) || !Equals (a[e.Key], e.Value)) {
+				return false;
+			}
+		}
+		return true;
 	}
 
 	void Update () {
