@@ -6,24 +6,16 @@ using Cross.Android.Ad;
 using UnityEngine;
 using Xunit;
 
-public class AdTests : GameTest, IDisposable {
+public class AdTests : GameTest {
 
-	TextWriter stdout = Console.Out;
-	StringWriter device = new StringWriter ();
 	GameObject target, camera;
 	List<string> events = new List<string> ();
 
 	public AdTests () {
-		Console.SetOut (device);
 		camera = new GameObject ("Camera");
 		camera.AddComponent<Camera> ().orthographicSize = Screen.height / 2;
 		target = new GameObject ("AdTarget");
 		target.transform.localScale = new Vector3 (450, 90, 1);
-	}
-
-	void IDisposable.Dispose () {
-		Console.SetOut (stdout);
-		Dispose ();
 	}
 
 	static AdTable.Ad Ad (AdSetting adSetting, int company, int percentage) {

@@ -7,19 +7,7 @@ using UnityEngine;
 using Xunit;
 
 // Around the game on ModeSelect, as the host builds it: login bonus, gifts, events, the information dialog, settings.
-public class AroundTests : GameTest, IDisposable {
-
-	TextWriter stdout = Console.Out;
-	StringWriter device = new StringWriter ();
-
-	public AroundTests () {
-		Console.SetOut (device);
-	}
-
-	void IDisposable.Dispose () {
-		Console.SetOut (stdout);
-		Dispose ();
-	}
+public class AroundTests : GameTest {
 
 	// The server stand-in's clock (its checkUtil days and loadDateTime).
 	static void SetClock (string now) {

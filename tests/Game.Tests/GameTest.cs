@@ -13,8 +13,12 @@ using Xunit;
 public abstract class GameTest : IDisposable {
 
 	protected string dataPath;
+	readonly TextWriter stdout = Console.Out;
+	// What the game printed during the test: its Debug.Log lines and the device's plug-in calls.
+	protected readonly StringWriter device = new StringWriter ();
 
 	protected GameTest () {
+		Console.SetOut (device);
 		dataPath = Path.Combine (Path.GetTempPath (), "bubble-test-" + Guid.NewGuid ().ToString ("N"));
 		Environment.SetEnvironmentVariable ("GAME_SERVER", "http://127.0.0.1:1");
 		Fresh (dataPath);
@@ -36,6 +40,17 @@ public abstract class GameTest : IDisposable {
 		Global.deviceId = string.Empty;
 		Global.country = string.Empty;
 		Array.Clear (BubbleManager.itemUseFlag, 0, BubbleManager.itemUseFlag.Length);
+	}
+
+	// The persistent manager object's save, as its scene holds it: SaveData with its ORMAccess.
+	protected static SaveData Persistent () {
+		GameObject manager = new GameObject ("Manager");
+		ORMAccess orm = manager.AddComponent<ORMAccess> ();
+		manager.SetActive (false);
+		SaveData save = manager.AddComponent<SaveData> ();
+		save.oRMAccess = orm;
+		manager.SetActive (true);
+		return save;
 	}
 
 	// Builds a scene with the host's own builders, as the host does, and runs its first frames.
@@ -72,6 +87,7 @@ public abstract class GameTest : IDisposable {
 	}
 
 	public void Dispose () {
+		Console.SetOut (stdout);
 		if (server != null) server.Kill ();
 		EngineLoop.Reset (Path.GetTempPath (), 0);
 		try { Directory.Delete (dataPath, true); } catch (IOException) { }

@@ -6,19 +6,7 @@ using ObveZa.MonoBehaviour.More;
 using UnityEngine;
 using Xunit;
 
-public class MoreTests : GameTest, IDisposable {
-
-	TextWriter stdout = Console.Out;
-	StringWriter device = new StringWriter ();
-
-	public MoreTests () {
-		Console.SetOut (device);
-	}
-
-	void IDisposable.Dispose () {
-		Console.SetOut (stdout);
-		Dispose ();
-	}
+public class MoreTests : GameTest {
 
 	[Theory]
 	[InlineData (true, IconManager.Mode.Complete, "http://apps.example/jewelpopdeluxe")]

@@ -3,16 +3,6 @@ using Xunit;
 
 public class SaveTests : GameTest {
 
-	static SaveData Persistent () {
-		GameObject manager = new GameObject ("Manager");
-		ORMAccess orm = manager.AddComponent<ORMAccess> ();
-		manager.SetActive (false);
-		SaveData save = manager.AddComponent<SaveData> ();
-		save.oRMAccess = orm;
-		manager.SetActive (true);
-		return save;
-	}
-
 	[Fact]
 	public void SavedDataLoadsBackThroughORMAccess () {
 		SaveData save = Persistent ();

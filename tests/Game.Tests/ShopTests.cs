@@ -18,16 +18,6 @@ public class ShopTests : GameTest {
 		public override void Finally (JsonOperation jo) { calls.Add ("Finally"); base.Finally (jo); }
 	}
 
-	static SaveData Persistent () {
-		GameObject manager = new GameObject ("Manager");
-		ORMAccess orm = manager.AddComponent<ORMAccess> ();
-		manager.SetActive (false);
-		SaveData save = manager.AddComponent<SaveData> ();
-		save.oRMAccess = orm;
-		manager.SetActive (true);
-		return save;
-	}
-
 	static UILabel Label (string name) {
 		return new GameObject (name).AddComponent<UILabel> ();
 	}

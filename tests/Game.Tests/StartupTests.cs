@@ -7,17 +7,13 @@ using Xunit;
 // Issue 5 items 1, 2, 8, 9: start-up and save, lives and play lock, notifications, language.
 public class StartupTests : GameTest, IDisposable {
 
-	TextWriter stdout = Console.Out;
-	StringWriter device = new StringWriter ();
 	string savedLocale = Environment.GetEnvironmentVariable ("LC_ALL");
 
 	public StartupTests () {
-		Console.SetOut (device);
 		Environment.SetEnvironmentVariable ("LC_ALL", "en_US.UTF-8");
 	}
 
 	void IDisposable.Dispose () {
-		Console.SetOut (stdout);
 		Environment.SetEnvironmentVariable ("LC_ALL", savedLocale);
 		Dispose ();
 	}
