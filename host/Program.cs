@@ -99,7 +99,7 @@ public static class Program {
 	}
 
 	public static void PrintScreen () {
-		foreach (GameObject o in EngineLoop.Objects.Where (o => o.activeInHierarchy).ToList ()) {
+		foreach (GameObject o in EngineLoop.Objects.Where (o => o.activeInHierarchy)) {
 			UILabel label = o.GetComponent<UILabel> ();
 			if (label != null && label.enabled) Console.WriteLine ("label  " + PathOf (o.transform) + ": " + label.text);
 			UISprite sprite = o.GetComponent<UISprite> ();

@@ -46,8 +46,8 @@ public static class Scenes {
 		return s;
 	}
 
-	static UISprite Filled (string name, Transform parent, string sprite, float x = 0f, float y = 0f) {
-		UISprite s = Obj (name, parent, x, y).AddComponent<UIFilledSprite> ();
+	static UISprite Filled (string name, Transform parent, string sprite) {
+		UISprite s = Obj (name, parent).AddComponent<UIFilledSprite> ();
 		s.spriteName = sprite;
 		return s;
 	}

@@ -3,12 +3,12 @@ using ObveZa.MonoBehaviour.WWW.Json;
 
 public class BuyDiamondWindow : MonoBehaviour {
 	public const string UserItemsUrl = "https://api.example/bubble6web/rest/shop/insertUserItem";
+	const string shortMethodName = "OpenDiamondShopWindow";
+	const string closeMethodName = "BuyStop";
 
 	public UISprite itemSprite;
 	public UILabel itemLabel;
 	public UILabel priceLabel;
-	public string shortMethodName = "OpenDiamondShopWindow";
-	public string closeMethodName = "BuyStop";
 	private BuyDiamondButton button;
 
 	public void Open (BuyDiamondButton button) {

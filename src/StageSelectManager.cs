@@ -129,14 +129,7 @@ public class StageSelectManager : MonoBehaviour
 			return;
 		}
 		playFlag = true;
-		if(heart != null)
-		{
-			heart.PlayAnimation (gameObject, "StartStage");
-		}
-		else
-		{
-			StartStage ();
-		}
+		heart.PlayAnimation (gameObject, "StartStage");
 	}
 
 	void StartStage ()

@@ -4,12 +4,10 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Globalization;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Runtime.InteropServices;
 using System.Text;
-using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -26,7 +24,8 @@ static class Program {
 	static string lastIssued;
 	static TimeSpan clockOffset;
 	static Regex iconPath = new Regex ("^/MORE_ZS89HW97TR/330_JewelPopDeluxe/Icon/Icon_[0-9]+/(url\\.txt|icon\\.png)$");
-	static byte[] iconPng = Png (16, 16);
+	// A 16x16 pink PNG.
+	static byte[] iconPng = Convert.FromBase64String ("iVBORw0KGgoAAAANSUhEUgAAABAAAAAQCAIAAACQkWg2AAAAGElEQVR4nGP40r+RJMQwqmE0lDYO26QBABiwNB87BTmZAAAAAElFTkSuQmCC");
 
 	static int Main (string[] args) {
 		int port = args.Length > 0 ? int.Parse (args[0]) : 8800;
@@ -226,44 +225,5 @@ static class Program {
 			taken[device] = got = new Dictionary<int, DateTime> ();
 		}
 		return got;
-	}
-
-	// A plain RGB PNG of one colour, built by hand: signature, IHDR, zlib IDAT, IEND.
-	static byte[] Png (int width, int height) {
-		MemoryStream raw = new MemoryStream ();
-		for (int y = 0; y < height; y++) {
-			raw.WriteByte (0);
-			for (int x = 0; x < width; x++) {
-				raw.Write (new byte[] { 0xF4, 0x8F, 0xB1 });
-			}
-		}
-		MemoryStream packed = new MemoryStream ();
-		using (ZLibStream zlib = new ZLibStream (packed, CompressionLevel.Optimal, true)) {
-			raw.WriteTo (zlib);
-		}
-		MemoryStream png = new MemoryStream ();
-		png.Write (new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A });
-		Chunk (png, "IHDR", BigEndian (width).Concat (BigEndian (height)).Concat (new byte[] { 8, 2, 0, 0, 0 }).ToArray ());
-		Chunk (png, "IDAT", packed.ToArray ());
-		Chunk (png, "IEND", new byte[0]);
-		return png.ToArray ();
-	}
-
-	static void Chunk (Stream png, string type, byte[] content) {
-		byte[] typed = Encoding.ASCII.GetBytes (type).Concat (content).ToArray ();
-		uint crc = 0xFFFFFFFF;
-		foreach (byte b in typed) {
-			crc ^= b;
-			for (int k = 0; k < 8; k++) {
-				crc = (crc & 1) != 0 ? 0xEDB88320 ^ (crc >> 1) : crc >> 1;
-			}
-		}
-		png.Write (BigEndian (content.Length));
-		png.Write (typed);
-		png.Write (BigEndian ((int)~crc));
-	}
-
-	static byte[] BigEndian (int value) {
-		return new byte[] { (byte)(value >> 24), (byte)(value >> 16), (byte)(value >> 8), (byte)value };
 	}
 }

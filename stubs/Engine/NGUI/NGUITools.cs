@@ -3,8 +3,6 @@ using UnityEngine;
 
 public static class NGUITools {
 	public static void Broadcast (string funcName) {
-		foreach (Object o in Object.FindObjectsOfType (typeof (GameObject))) {
-			((GameObject)o).SendMessage (funcName, null, SendMessageOptions.DontRequireReceiver);
-		}
+		foreach (GameObject go in EngineLoop.Objects) go.SendMessage (funcName, null, SendMessageOptions.DontRequireReceiver);
 	}
 }

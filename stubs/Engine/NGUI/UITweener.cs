@@ -1,11 +1,8 @@
-// Stand-in for NGUI 2.x: UITweener, the base of the Tween* components; plays from/to over duration while enabled and,
-// when a Once tween ends, sends callWhenFinished to eventReceiver.
+// Stand-in for NGUI 2.x: UITweener, the base of the Tween* components; plays from/to once over duration while enabled and
+// at the end sends callWhenFinished to eventReceiver.
 using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour {
-	public enum Style { Once, Loop, PingPong }
-
-	public Style style = Style.Once;
 	public float duration = 1f;
 	public GameObject eventReceiver;
 	public string callWhenFinished;
@@ -16,13 +13,7 @@ public abstract class UITweener : MonoBehaviour {
 
 	void Update () {
 		mFactor += mDirection * (duration > 0f ? Time.deltaTime / duration : 2f);
-		if (style == Style.Loop && mFactor > 1f) {
-			mFactor -= Mathf.Floor (mFactor);
-		} else if (style == Style.PingPong && (mFactor > 1f || mFactor < 0f)) {
-			mFactor = mFactor > 1f ? 2f - mFactor : -mFactor;
-			mDirection = -mDirection;
-		}
-		if (style == Style.Once && (mFactor > 1f || mFactor < 0f)) {
+		if (mFactor > 1f || mFactor < 0f) {
 			mFactor = Mathf.Clamp01 (mFactor);
 			Sample (mFactor);
 			enabled = false;

@@ -40,12 +40,10 @@ namespace Prime31 {
 		public static void consumeProduct (string sku) {
 			Debug.Log ("GoogleIAB: consumeProduct " + sku);
 			GooglePurchase purchase = owned.Find (p => p.productId == sku);
-			if (purchase == null) {
-				GoogleIABManager.ConsumePurchaseFailed ("Item not owned: " + sku);
-				return;
+			if (purchase != null) {
+				owned.Remove (purchase);
+				GoogleIABManager.ConsumePurchaseSucceeded (purchase);
 			}
-			owned.Remove (purchase);
-			GoogleIABManager.ConsumePurchaseSucceeded (purchase);
 		}
 
 		public static void unbindService () {

@@ -8,7 +8,6 @@ namespace Prime31 {
 		public static event Action<GooglePurchase> purchaseSucceededEvent;
 		public static event Action<string> purchaseFailedEvent;
 		public static event Action<GooglePurchase> consumePurchaseSucceededEvent;
-		public static event Action<string> consumePurchaseFailedEvent;
 
 		internal static void BillingSupported () {
 			billingSupportedEvent?.Invoke ();
@@ -24,10 +23,6 @@ namespace Prime31 {
 
 		internal static void ConsumePurchaseSucceeded (GooglePurchase purchase) {
 			consumePurchaseSucceededEvent?.Invoke (purchase);
-		}
-
-		internal static void ConsumePurchaseFailed (string error) {
-			consumePurchaseFailedEvent?.Invoke (error);
 		}
 	}
 }

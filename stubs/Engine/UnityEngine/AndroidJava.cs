@@ -4,9 +4,8 @@ using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine {
-	public class AndroidJavaObject : IDisposable {
+	public class AndroidJavaObject {
 		protected string className;
-		Dictionary<string, object> fields = new Dictionary<string, object> ();
 		string manager, id;
 
 		protected AndroidJavaObject () {
@@ -21,11 +20,6 @@ namespace UnityEngine {
 			Invoke (methodName, args);
 		}
 
-		public T Call<T> (string methodName, params object[] args) {
-			Invoke (methodName, args);
-			return Answer<T> (methodName);
-		}
-
 		public void CallStatic (string methodName, params object[] args) {
 			Invoke (methodName, args);
 		}
@@ -35,20 +29,8 @@ namespace UnityEngine {
 			return Answer<T> (methodName);
 		}
 
-		public T Get<T> (string fieldName) {
-			object value;
-			return fields.TryGetValue (fieldName, out value) ? (T)value : Answer<T> (fieldName);
-		}
-
 		public T GetStatic<T> (string fieldName) {
-			return Get<T> (fieldName);
-		}
-
-		public void Set<T> (string fieldName, T value) {
-			fields[fieldName] = value;
-		}
-
-		public void Dispose () {
+			return Answer<T> (fieldName);
 		}
 
 		public override string ToString () {
@@ -62,10 +44,6 @@ namespace UnityEngine {
 			switch (name) {
 			case "getCountry": value = SystemInfo.country; break;
 			case "getSimCountryIso": value = SystemInfo.country.ToLowerInvariant (); break;
-			case "getLanguage": value = SystemInfo.language; break;
-			case "getMacAddress": value = "02:" + string.Join (":", Enumerable.Range (0, 5).Select (i => SystemInfo.deviceUniqueIdentifier.Substring (i * 2, 2))); break;
-			case "getString": value = SystemInfo.deviceUniqueIdentifier.Substring (0, 16); break;
-			case "MODEL": value = SystemInfo.deviceModel; break;
 			case "getVersionCode": value = 25; break;
 			case "getVersionName": value = "2"; break;
 			}
@@ -117,7 +95,7 @@ namespace UnityEngine {
 		public static void Send (string gameObjectName, string methodName, string value) {
 			if (gameObjectName == null)
 				return;
-			if (current == null || GameObject.Find (Name) != current.gameObject) {
+			if (current == null) {
 				GameObject gameObject = new GameObject (Name);
 				DontDestroyOnLoad (gameObject);
 				current = gameObject.AddComponent<AndroidMessages> ();

@@ -3,34 +3,22 @@ using System;
 using System.IO;
 
 namespace UnityEngine {
-	public enum RuntimePlatform { OSXEditor = 0, WindowsEditor = 7, IPhonePlayer = 8, Android = 11 }
+	public enum RuntimePlatform { Android = 11 }
 
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+	public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
-	public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Japanese = 22, Korean = 23, Spanish = 34, Unknown = 42 }
+	public enum SystemLanguage { English = 10, Japanese = 22 }
 
 	public static class Application {
 		static string dataFolder;
 
 		public static int quitCount;
-		public static bool isQuit { get { return quitCount > 0; } }
 
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static bool isEditor { get { return false; } }
 		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 
 		public static SystemLanguage systemLanguage {
-			get {
-				switch (SystemInfo.language) {
-				case "ja": return SystemLanguage.Japanese;
-				case "zh": return SystemLanguage.Chinese;
-				case "fr": return SystemLanguage.French;
-				case "de": return SystemLanguage.German;
-				case "ko": return SystemLanguage.Korean;
-				case "es": return SystemLanguage.Spanish;
-				default: return SystemLanguage.English;
-				}
-			}
+			get { return SystemInfo.language == "ja" ? SystemLanguage.Japanese : SystemLanguage.English; }
 		}
 
 		public static string persistentDataPath {

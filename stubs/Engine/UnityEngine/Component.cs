@@ -11,23 +11,13 @@ namespace UnityEngine {
 		public Transform transform { get { return go.transform; } }
 		internal override bool Alive { get { return !destroyed && go != null && !go.destroyed; } }
 		public override string name { get { return go.name; } set { go.name = value; } }
-		public string tag { get { return go.tag; } set { go.tag = value; } }
 
-		public Component GetComponent (Type type) { return go.GetComponent (type); }
 		public T GetComponent<T> () where T : Component { return go.GetComponent<T> (); }
 		public Component GetComponent (string type) { return go.GetComponent (type); }
 		public T GetComponentInChildren<T> () where T : Component { return go.GetComponentInChildren<T> (); }
 
-		public Rigidbody rigidbody { get { return go.rigidbody; } }
-		public Collider collider { get { return go.collider; } }
 		public Renderer renderer { get { return go.renderer; } }
-		public Camera camera { get { return go.camera; } }
-		public AudioSource audio { get { return go.audio; } }
-		public ParticleSystem particleSystem { get { return go.particleSystem; } }
-
 		public void SendMessage (string methodName) { go.SendMessage (methodName); }
-		public void SendMessage (string methodName, object value) { go.SendMessage (methodName, value); }
-		public void SendMessage (string methodName, object value, SendMessageOptions options) { go.SendMessage (methodName, value, options); }
 
 		internal virtual bool ShouldBeLive { get { return go.activeInHierarchy; } }
 	}

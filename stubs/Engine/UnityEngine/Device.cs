@@ -5,8 +5,6 @@ using System.IO;
 namespace UnityEngine {
 	public static class SystemInfo {
 		public static string deviceModel { get { return "Android Stand-in"; } }
-		public static string deviceName { get { return "stand-in"; } }
-		public static string operatingSystem { get { return "Android OS 4.4.2 / API-19 (stand-in)"; } }
 
 		public static string deviceUniqueIdentifier {
 			get {

@@ -6,39 +6,26 @@ using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine {
-	public class YieldInstruction { }
-
-	public sealed class WaitForSeconds : YieldInstruction {
-		internal readonly float seconds;
-		public WaitForSeconds (float seconds) { this.seconds = seconds; }
-	}
-
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
-
-	public sealed class Coroutine : YieldInstruction {
+	public sealed class Coroutine {
 		internal MonoBehaviour owner;
-		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator> ();
-		internal object wait;
-		internal double resumeAt;
-		internal bool endOfFrame, done;
-		internal int steppedFrame = -1;
+		internal IEnumerator routine;
+		internal bool done;
+		internal int steppedFrame;
 	}
 
-	public class AsyncOperation : YieldInstruction {
+	public class AsyncOperation {
 		internal string level;
 		public bool isDone { get; internal set; }
-		public float progress { get; internal set; }
 		public bool allowSceneActivation { get; set; }
 	}
 
 	public static class Time {
-		internal static double now, levelStart;
+		internal static double now;
+		internal static int frameCount;
 		public static float deltaTime { get { return EngineLoop.step; } }
 		public static float smoothDeltaTime { get { return EngineLoop.step; } }
 		public static float time { get { return (float)now; } }
 		public static float realtimeSinceStartup { get { return (float)now; } }
-		public static float timeSinceLevelLoad { get { return (float)(now - levelStart); } }
-		public static int frameCount { get; internal set; }
 	}
 
 	public static class EngineLoop {
@@ -52,7 +39,6 @@ namespace UnityEngine {
 		static readonly List<Coroutine> coroutines = new List<Coroutine> ();
 		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action> ();
 		static readonly Dictionary<(Type, string, bool), MethodInfo> methods = new Dictionary<(Type, string, bool), MethodInfo> ();
-		static readonly Dictionary<Type, PropertyInfo> isDoneProps = new Dictionary<Type, PropertyInfo> ();
 		static bool building, inFrame;
 		static string pendingLevel;
 		static AsyncOperation pendingAsync;
@@ -72,13 +58,12 @@ namespace UnityEngine {
 			pendingAsync = null;
 			loadedLevelName = "";
 			Exceptions.Clear ();
-			Time.now = Time.levelStart = 0;
+			Time.now = 0;
 			Time.frameCount = 0;
 			Input.Clear ();
 			Physics.Clear ();
 			Random.seed = seed;
 			Application.persistentDataPath = dataPath;
-			PlayerPrefs.Reload ();
 		}
 
 		public static void RegisterScene (string name, Action build) { scenes[name] = build; }
@@ -89,7 +74,7 @@ namespace UnityEngine {
 		}
 
 		public static AsyncOperation LoadLevelAsync (string name) {
-			pendingAsync = new AsyncOperation { level = name, progress = 0.9f, allowSceneActivation = true };
+			pendingAsync = new AsyncOperation { level = name, allowSceneActivation = true };
 			return pendingAsync;
 		}
 
@@ -103,7 +88,6 @@ namespace UnityEngine {
 				if (go && go.transform.parent == null && !go.dontDestroyOnLoad) Object.DestroyImmediate (go);
 			}
 			loadedLevelName = name;
-			Time.levelStart = Time.now;
 			building = true;
 			try {
 				build ();
@@ -124,13 +108,8 @@ namespace UnityEngine {
 			Broadcast ("FixedUpdate");
 			Physics.Step ();
 			Broadcast ("Update");
-			foreach (Coroutine co in coroutines.ToArray ()) {
-				if (co.done || co.endOfFrame || co.steppedFrame == Time.frameCount) continue;
-				if (co.resumeAt > Time.now + 1e-6 || (co.wait != null && !IsDone (co.wait))) continue;
-				Step (co);
-			}
+			foreach (Coroutine co in coroutines.ToArray ()) if (!co.done && co.steppedFrame != Time.frameCount) Step (co);
 			Broadcast ("LateUpdate");
-			foreach (Coroutine co in coroutines.ToArray ()) if (!co.done && co.endOfFrame) Step (co);
 			coroutines.RemoveAll (co => co.done);
 			inFrame = false;
 			while (destroyQueue.Count > 0) {
@@ -147,7 +126,6 @@ namespace UnityEngine {
 				AsyncOperation op = pendingAsync;
 				pendingAsync = null;
 				DoLoad (op.level);
-				op.progress = 1f;
 				op.isDone = true;
 			}
 			Time.now += step;
@@ -216,8 +194,7 @@ namespace UnityEngine {
 			MethodInfo m = FindMethod (c.GetType (), name, hasArg);
 			if (m == null) return false;
 			try {
-				object r = m.Invoke (c, m.GetParameters ().Length == 0 ? null : new[] { arg });
-				if (r is IEnumerator) StartCoroutine ((MonoBehaviour)c, (IEnumerator)r);
+				m.Invoke (c, m.GetParameters ().Length == 0 ? null : new[] { arg });
 			} catch (TargetInvocationException e) {
 				Report (e.InnerException);
 			} catch (ArgumentException e) {
@@ -248,8 +225,7 @@ namespace UnityEngine {
 				Debug.LogError ("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			Coroutine co = new Coroutine { owner = owner };
-			co.stack.Push (routine);
+			Coroutine co = new Coroutine { owner = owner, routine = routine };
 			coroutines.Add (co);
 			Step (co);
 			return co;
@@ -259,50 +235,15 @@ namespace UnityEngine {
 			foreach (Coroutine co in coroutines) if (co.owner == (object)owner) co.done = true;
 		}
 
+		// the game's coroutines only `yield return null`: each resumes once a frame, after Update
 		static void Step (Coroutine co) {
-			co.wait = null;
-			co.endOfFrame = false;
-			co.resumeAt = 0;
 			co.steppedFrame = Time.frameCount;
-			while (co.stack.Count > 0) {
-				IEnumerator e = co.stack.Peek ();
-				bool more;
-				try {
-					more = e.MoveNext ();
-				} catch (Exception ex) {
-					Report (ex);
-					break;
-				}
-				if (co.done) return;
-				if (!more) {
-					co.stack.Pop ();
-					continue;
-				}
-				object y = e.Current;
-				if (y is WaitForSeconds) co.resumeAt = Time.now + ((WaitForSeconds)y).seconds;
-				else if (y is WaitForEndOfFrame) co.endOfFrame = true;
-				else if (y is IEnumerator) {
-					co.stack.Push ((IEnumerator)y);
-					continue;
-				} else if (y is Coroutine || (y != null && IsDoneProperty (y.GetType ()) != null)) co.wait = y;
-				return;
+			try {
+				if (co.routine.MoveNext ()) return;
+			} catch (Exception ex) {
+				Report (ex);
 			}
 			co.done = true;
-		}
-
-		static PropertyInfo IsDoneProperty (Type type) {
-			PropertyInfo p;
-			if (!isDoneProps.TryGetValue (type, out p)) {
-				p = type.GetProperty ("isDone", BindingFlags.Instance | BindingFlags.Public);
-				if (p != null && p.PropertyType != typeof (bool)) p = null;
-				isDoneProps[type] = p;
-			}
-			return p;
-		}
-
-		static bool IsDone (object wait) {
-			Coroutine co = wait as Coroutine;
-			return co != null ? co.done : (bool)IsDoneProperty (wait.GetType ()).GetValue (wait);
 		}
 	}
 }

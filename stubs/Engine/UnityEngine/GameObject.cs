@@ -63,25 +63,15 @@ namespace UnityEngine {
 		public T[] GetComponents<T> () where T : Component { return components.OfType<T> ().Where (c => c.Alive).ToArray (); }
 
 		public T GetComponentInChildren<T> () where T : Component {
-			return GetComponentsInChildren<T> (false).FirstOrDefault ();
-		}
-		public T[] GetComponentsInChildren<T> (bool includeInactive = false) where T : Component {
-			List<T> found = new List<T> ();
-			Collect (this, includeInactive, found);
-			return found.ToArray ();
-		}
-		static void Collect<T> (GameObject go, bool includeInactive, List<T> found) where T : Component {
-			if (!includeInactive && !go.activeInHierarchy) return;
-			found.AddRange (go.GetComponents<T> ());
-			foreach (Transform child in go.transform.children) Collect (child.gameObject, includeInactive, found);
+			if (!activeInHierarchy) return null;
+			T found = GetComponent<T> ();
+			foreach (Transform child in transform.children) if (found == null) found = child.gameObject.GetComponentInChildren<T> ();
+			return found;
 		}
 
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody> (); } }
 		public Collider collider { get { return GetComponent<Collider> (); } }
 		public Renderer renderer { get { return GetComponent<Renderer> (); } }
-		public Camera camera { get { return GetComponent<Camera> (); } }
-		public AudioSource audio { get { return GetComponent<AudioSource> (); } }
-		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem> (); } }
 
 		public void SendMessage (string methodName) { SendMessage (methodName, null, SendMessageOptions.RequireReceiver, false); }
 		public void SendMessage (string methodName, object value) { SendMessage (methodName, value, SendMessageOptions.RequireReceiver, true); }
@@ -102,13 +92,7 @@ namespace UnityEngine {
 
 		public static GameObject Find (string name) {
 			foreach (GameObject go in EngineLoop.objects) {
-				if (!go.activeInHierarchy) continue;
-				if (name.Contains ('/')) {
-					string[] path = name.TrimStart ('/').Split ('/');
-					if (go.name != path[0] || go.transform.parentT != null) continue;
-					Transform t = go.transform.Find (string.Join ("/", path.Skip (1)));
-					if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-				} else if (go.name == name) return go;
+				if (go.activeInHierarchy && go.name == name) return go;
 			}
 			return null;
 		}

@@ -1,13 +1,12 @@
-// Stand-in for UnityEngine (Unity 4): Input (one touch, mouse button 0 following it, keys), fed by the host between frames.
+// Stand-in for UnityEngine (Unity 4): Input (one touch, mouse button 0 following it, the back key), fed by the host between frames.
 using System.Collections.Generic;
 
 namespace UnityEngine {
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Moved, Stationary, Ended }
 
-	public enum KeyCode { None = 0, Escape = 27 }
+	public enum KeyCode { Escape = 27 }
 
 	public struct Touch {
-		public int fingerId { get; internal set; }
 		public Vector2 position { get; internal set; }
 		public TouchPhase phase { get; internal set; }
 	}
@@ -18,7 +17,6 @@ namespace UnityEngine {
 		static HashSet<KeyCode> keysDown = new HashSet<KeyCode> ();
 		static bool hasTouch;
 		static Touch touch;
-		static Vector2 lastPosition;
 
 		public static void SetTouch (Vector2 screenPosition) { events.Enqueue ((false, screenPosition)); }
 		public static void EndTouch () { events.Enqueue ((true, Vector2.zero)); }
@@ -30,7 +28,6 @@ namespace UnityEngine {
 			keysDown.Clear ();
 			hasTouch = false;
 			touch = new Touch ();
-			lastPosition = Vector2.zero;
 		}
 
 		// One Began or Ended per frame: a touch set and ended between two frames is Began on one frame and Ended on the next.
@@ -59,16 +56,11 @@ namespace UnityEngine {
 					touch.phase = TouchPhase.Moved;
 				}
 			}
-			if (hasTouch) lastPosition = touch.position;
 		}
 
 		public static int touchCount { get { return hasTouch ? 1 : 0; } }
 		public static Touch GetTouch (int index) { return touch; }
-		public static Vector3 mousePosition { get { return lastPosition; } }
-		public static bool GetMouseButtonDown (int button) { return button == 0 && hasTouch && touch.phase == TouchPhase.Began; }
-		public static bool GetMouseButton (int button) { return button == 0 && hasTouch && touch.phase != TouchPhase.Ended; }
 		public static bool GetMouseButtonUp (int button) { return button == 0 && hasTouch && touch.phase == TouchPhase.Ended; }
 		public static bool GetKeyDown (KeyCode key) { return keysDown.Contains (key); }
-		public static bool GetKey (KeyCode key) { return keysDown.Contains (key); }
 	}
 }

@@ -1,10 +1,6 @@
-// Stand-in for UnityEngine (Unity 4): AudioSource, AudioClip, ParticleSystem and TextMesh, as state only (no sound, no drawing).
+// Stand-in for UnityEngine (Unity 4): AudioSource, ParticleSystem and TextMesh, as state only (no sound, no drawing).
 namespace UnityEngine {
-	public class AudioClip : Object {
-	}
-
 	public class AudioSource : Behaviour {
-		public AudioClip clip;
 		bool playing;
 
 		public bool isPlaying { get { return playing; } }
@@ -29,10 +25,6 @@ namespace UnityEngine {
 
 		public void Play () {
 			playing = true;
-		}
-
-		public void Stop () {
-			playing = false;
 		}
 	}
 

@@ -73,16 +73,8 @@ namespace UnityEngine {
 			return Search (type, false).FirstOrDefault ();
 		}
 
-		public static Object[] FindObjectsOfType (Type type) {
-			return ToArray (type, Search (type, false));
-		}
-
 		public static Object[] FindObjectsOfTypeIncludingAssets (Type type) {
-			return ToArray (type, Search (type, true));
-		}
-
-		static Object[] ToArray (Type type, IEnumerable<Object> found) {
-			List<Object> list = found.ToList ();
+			List<Object> list = Search (type, true).ToList ();
 			Object[] result = (Object[])Array.CreateInstance (type, list.Count);
 			for (int i = 0; i < list.Count; i++) result[i] = list[i];
 			return result;
@@ -98,12 +90,7 @@ namespace UnityEngine {
 
 		public static Object Instantiate (Object original) {
 			Component comp = original as Component;
-			GameObject go = comp != null ? comp.gameObject : original as GameObject;
-			if (go == null) {
-				Object copy = (Object)original.MemberwiseClone ();
-				copy.objectName = original.name + "(Clone)";
-				return copy;
-			}
+			GameObject go = comp != null ? comp.gameObject : (GameObject)original;
 			var map = new Dictionary<object, object> (ReferenceEqualityComparer.Instance);
 			GameObject clone = CloneTree (go, null, map);
 			Transform ct = clone.transform, ot = go.transform;

@@ -7,24 +7,19 @@ namespace UnityEngine {
 	public class Collider : Component {
 		public bool enabled = true;
 		public bool isTrigger;
-		public virtual Bounds bounds { get { return new Bounds (transform.position, Vector3.zero); } }
 	}
 
 	public class SphereCollider : Collider {
 		public float radius = 0.5f;
-		public Vector3 center;
-		internal Vector3 worldCenter { get { return transform.position + Vector3.Scale (transform.lossyScale, center); } }
 		internal float worldRadius { get { return radius * Math.Abs (transform.lossyScale.x); } }
-		public override Bounds bounds { get { float r = worldRadius * 2; return new Bounds (worldCenter, new Vector3 (r, r, r)); } }
 	}
 
 	public class BoxCollider : Collider {
 		public Vector3 size = Vector3.one;
-		public Vector3 center;
-		public override Bounds bounds {
+		public Bounds bounds {
 			get {
 				Vector3 s = Vector3.Scale (transform.lossyScale, size);
-				return new Bounds (transform.position + Vector3.Scale (transform.lossyScale, center), new Vector3 (Math.Abs (s.x), Math.Abs (s.y), Math.Abs (s.z)));
+				return new Bounds (transform.position, new Vector3 (Math.Abs (s.x), Math.Abs (s.y), Math.Abs (s.z)));
 			}
 		}
 	}
@@ -51,7 +46,6 @@ namespace UnityEngine {
 	}
 
 	public static class Physics {
-		public const int DefaultRaycastLayers = ~(1 << 2);
 		static readonly bool[,] ignored = new bool[32, 32];
 		static HashSet<(Collider, Collider)> contacts = new HashSet<(Collider, Collider)> ();
 
@@ -82,7 +76,7 @@ namespace UnityEngine {
 				foreach (SphereCollider b in spheres) {
 					if (a == b || ignored[a.gameObject.layer, b.gameObject.layer]) continue;
 					if (b.GetComponent<Rigidbody> () != null && b.GetInstanceID () < a.GetInstanceID ()) continue;
-					if (Vector3.Distance (a.worldCenter, b.worldCenter) >= a.worldRadius + b.worldRadius) continue;
+					if (Vector3.Distance (a.transform.position, b.transform.position) >= a.worldRadius + b.worldRadius) continue;
 					var pair = (a as Collider, b as Collider);
 					now.Add (pair);
 					if (!contacts.Contains (pair)) began.Add (pair);
@@ -106,11 +100,11 @@ namespace UnityEngine {
 			foreach (Component c in go.components.ToArray ()) if (c.Alive) EngineLoop.Call (c, message, arg, true);
 		}
 
-		public static bool Raycast (Ray ray, out RaycastHit hitInfo, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) {
+		public static bool Raycast (Ray ray, out RaycastHit hitInfo, float distance, int layerMask) {
 			return SphereCast (ray, 0f, out hitInfo, distance, layerMask);
 		}
 
-		public static bool SphereCast (Ray ray, float radius, out RaycastHit hitInfo, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) {
+		public static bool SphereCast (Ray ray, float radius, out RaycastHit hitInfo, float distance, int layerMask) {
 			hitInfo = new RaycastHit ();
 			float best = distance;
 			bool hit = false;
@@ -121,7 +115,7 @@ namespace UnityEngine {
 				Vector3 point, normal;
 				if (c is SphereCollider) {
 					SphereCollider s = (SphereCollider)c;
-					Vector3 sc = s.worldCenter;
+					Vector3 sc = s.transform.position;
 					float r = s.worldRadius + radius;
 					Vector3 oc = o - sc;
 					float b = Vector3.Dot (oc, d), q = oc.sqrMagnitude - r * r;
@@ -131,7 +125,7 @@ namespace UnityEngine {
 					normal = (at - sc).normalized;
 					point = sc + normal * s.worldRadius;
 				} else if (c is BoxCollider) {
-					Bounds bb = c.bounds;
+					Bounds bb = ((BoxCollider)c).bounds;
 					Vector3 min = bb.min - new Vector3 (radius, radius, radius), max = bb.max + new Vector3 (radius, radius, radius);
 					float tIn = float.NegativeInfinity, tOut = float.PositiveInfinity;
 					int axis = -1;

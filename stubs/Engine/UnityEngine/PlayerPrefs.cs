@@ -7,7 +7,6 @@ namespace UnityEngine {
 	public static class PlayerPrefs {
 		class Store {
 			public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int> ();
-			public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float> ();
 			public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string> ();
 		}
 
@@ -23,7 +22,7 @@ namespace UnityEngine {
 			}
 		}
 
-		public static void Reload () {
+		internal static void Reload () {
 			store = File.Exists (file) ? JsonSerializer.Deserialize<Store> (File.ReadAllText (file)) : new Store ();
 		}
 
@@ -32,33 +31,17 @@ namespace UnityEngine {
 		}
 
 		public static bool HasKey (string key) {
-			return prefs.ints.ContainsKey (key) || prefs.floats.ContainsKey (key) || prefs.strings.ContainsKey (key);
+			return prefs.ints.ContainsKey (key) || prefs.strings.ContainsKey (key);
 		}
 
 		static void Remove (string key) {
 			prefs.ints.Remove (key);
-			prefs.floats.Remove (key);
 			prefs.strings.Remove (key);
-		}
-
-		public static void DeleteKey (string key) {
-			Remove (key);
-			Save ();
-		}
-
-		public static void DeleteAll () {
-			store = new Store ();
-			Save ();
 		}
 
 		public static int GetInt (string key, int defaultValue = 0) {
 			int value;
 			return prefs.ints.TryGetValue (key, out value) ? value : defaultValue;
-		}
-
-		public static float GetFloat (string key, float defaultValue = 0f) {
-			float value;
-			return prefs.floats.TryGetValue (key, out value) ? value : defaultValue;
 		}
 
 		public static string GetString (string key, string defaultValue = "") {
@@ -69,12 +52,6 @@ namespace UnityEngine {
 		public static void SetInt (string key, int value) {
 			Remove (key);
 			prefs.ints[key] = value;
-			Save ();
-		}
-
-		public static void SetFloat (string key, float value) {
-			Remove (key);
-			prefs.floats[key] = value;
 			Save ();
 		}
 

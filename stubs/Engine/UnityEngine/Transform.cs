@@ -1,10 +1,9 @@
 // Stand-in for UnityEngine (Unity 4): Transform. World position = parent position + parent lossyScale * localPosition
 // (rotation does not move children); setting parent keeps the world position, scale and rotation, as Unity 4 does.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine {
-	public sealed class Transform : Component, IEnumerable {
+	public sealed class Transform : Component {
 		internal Transform parentT;
 		internal readonly List<Transform> children = new List<Transform> ();
 		internal Vector3 localPos, localScl = Vector3.one, localEuler;
@@ -12,22 +11,18 @@ namespace UnityEngine {
 
 		public Transform parent {
 			get { return parentT; }
-			set { SetParent (value, true); }
-		}
-
-		public void SetParent (Transform p, bool worldPositionStays = true) {
-			if (p == parentT) return;
-			Vector3 pos = position, scale = lossyScale;
-			Quaternion rot = rotation;
-			if (parentT != null) parentT.children.Remove (this);
-			parentT = p;
-			if (p != null) p.children.Add (this);
-			if (worldPositionStays) {
+			set {
+				if (value == parentT) return;
+				Vector3 pos = position, scale = lossyScale;
+				Quaternion rot = rotation;
+				if (parentT != null) parentT.children.Remove (this);
+				parentT = value;
+				if (value != null) value.children.Add (this);
 				position = pos;
-				localScl = p == null ? scale : Div (scale, p.lossyScale);
-				localRotation = p == null ? rot : Quaternion.Inverse (p.rotation) * rot;
+				localScl = value == null ? scale : Div (scale, value.lossyScale);
+				localRotation = value == null ? rot : Quaternion.Inverse (value.rotation) * rot;
+				EngineLoop.Refresh (gameObject);
 			}
-			EngineLoop.Refresh (gameObject);
 		}
 
 		static Vector3 Div (Vector3 a, Vector3 b) {
@@ -36,17 +31,7 @@ namespace UnityEngine {
 
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild (int index) { return children[index]; }
-		public IEnumerator GetEnumerator () { return children.ToArray ().GetEnumerator (); }
-
-		public Transform Find (string name) {
-			Transform t = this;
-			foreach (string part in name.Split ('/')) {
-				t = t.children.Find (c => c.gameObject.name == part);
-				if (t == null) return null;
-			}
-			return t;
-		}
-		public Transform FindChild (string name) { return Find (name); }
+		public Transform FindChild (string name) { return children.Find (c => c.gameObject.name == name); }
 
 		public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
 		public Vector3 position {

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;
-using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine {
@@ -16,26 +15,19 @@ namespace UnityEngine {
 			fields.Add (new KeyValuePair<string, string> (fieldName, value));
 		}
 
-		public void AddField (string fieldName, int i) {
-			AddField (fieldName, i.ToString ());
-		}
-
 		public byte[] data {
 			get { return Encoding.UTF8.GetBytes (string.Join ("&", fields.Select (f => Uri.EscapeDataString (f.Key) + "=" + Uri.EscapeDataString (f.Value)))); }
 		}
 	}
 
-	public class WWW : IDisposable {
+	public class WWW {
 		static readonly HttpClient client = new HttpClient ();
-		CancellationTokenSource cancel = new CancellationTokenSource ();
+		readonly string url;
 		volatile bool done;
 		byte[] result = new byte[0];
 
-		public string url { get; private set; }
 		public string error { get; private set; }
 		public bool isDone { get { return done; } }
-		public float progress { get { return done ? 1f : 0f; } }
-		public byte[] bytes { get { return result; } }
 		public string text { get { return Encoding.UTF8.GetString (result).TrimStart ('\uFEFF'); } }
 
 		public Texture2D texture {
@@ -51,7 +43,7 @@ namespace UnityEngine {
 		public WWW (string url, WWWForm form) : this (url, form.data) {
 		}
 
-		public WWW (string url, byte[] postData) {
+		WWW (string url, byte[] postData) {
 			this.url = url;
 			Task.Run (() => Request (postData));
 		}
@@ -69,11 +61,11 @@ namespace UnityEngine {
 				string target = Redirect (url);
 				HttpResponseMessage response;
 				if (postData == null) {
-					response = await client.GetAsync (target, cancel.Token);
+					response = await client.GetAsync (target);
 				} else {
 					ByteArrayContent content = new ByteArrayContent (postData);
 					content.Headers.ContentType = new MediaTypeHeaderValue ("application/x-www-form-urlencoded");
-					response = await client.PostAsync (target, content, cancel.Token);
+					response = await client.PostAsync (target, content);
 				}
 				result = await response.Content.ReadAsByteArrayAsync ();
 				if (!response.IsSuccessStatusCode)
@@ -86,10 +78,6 @@ namespace UnityEngine {
 
 		int BigEndian (int at) {
 			return result[at] << 24 | result[at + 1] << 16 | result[at + 2] << 8 | result[at + 3];
-		}
-
-		public void Dispose () {
-			cancel.Cancel ();
 		}
 	}
 }

@@ -81,7 +81,7 @@ namespace Cross.Android.Ad {
 		
 		public static void RegisterAdController (AdController adController) {
 			adControllerList.RemoveAll (c => c == null);
-			if (adController != null && !adControllerList.Contains (adController)) {
+			if (!adControllerList.Contains (adController)) {
 				adControllerList.Add (adController);
 			}
 		}

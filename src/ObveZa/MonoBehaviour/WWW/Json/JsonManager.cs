@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 
 namespace ObveZa.MonoBehaviour.WWW.Json {
 	public static class JsonManager {
@@ -13,8 +12,6 @@ namespace ObveZa.MonoBehaviour.WWW.Json {
 
 		public static JsonOperation Create (string url, Action success, Action failure, params string[] keyValuePairs) {
 			JsonOperation operation = new JsonOperation (url, keyValuePairs);
-			operation.success = new List<Action> ();
-			operation.failure = new List<Action> ();
 			if (success != null) {
 				operation.success.Add (success);
 			}

@@ -7,15 +7,15 @@ using Newtonsoft.Json;
 
 namespace ObveZa.MonoBehaviour.WWW.Json {
 	public class JsonOperation {
-		public List<Action> success;
-		public List<Action> failure;
+		public List<Action> success = new List<Action> ();
+		public List<Action> failure = new List<Action> ();
 		private string url;
 		private string[] keyValuePairs;
 		private UnityEngine.WWW www;
 
 		public JsonOperation (string url, string[] keyValuePairs) {
 			this.url = url;
-			this.keyValuePairs = keyValuePairs ?? new string[0];
+			this.keyValuePairs = keyValuePairs;
 		}
 
 		public void Start () {
@@ -32,10 +32,8 @@ namespace ObveZa.MonoBehaviour.WWW.Json {
 				yield return null;
 			}
 			List<Action> actions = string.IsNullOrEmpty (www.error) ? success : failure;
-			if (actions != null) {
-				for (int i = 0; i < actions.Count; i++) {
-					actions [i] ();
-				}
+			for (int i = 0; i < actions.Count; i++) {
+				actions [i] ();
 			}
 		}
 
