@@ -29,10 +29,6 @@ public class AroundTests : GameTest {
 		EngineLoop.Frame ();
 	}
 
-	int Lines (string part) {
-		lock (serverLines) return serverLines.Count (l => l.Contains (part));
-	}
-
 	static T Find<T> () where T : Component {
 		return EngineLoop.Objects.Select (o => o.GetComponent<T> ()).First (c => c != null);
 	}
@@ -60,7 +56,7 @@ public class AroundTests : GameTest {
 		for (int i = 0; i < starts.Length; i++) {
 			Start (starts[i]);
 			LoginBonus bonus = Find<LoginBonus> ();
-			Assert.True (RunUntil (() => Lines ("checkUtil") == i + 1));
+			Assert.True (RunUntil (() => ServerLines ("checkUtil") == i + 1));
 			if (totals[i] == null) {
 				Frames (15);
 				Assert.False (bonus.gameObject.activeSelf);
@@ -128,7 +124,7 @@ public class AroundTests : GameTest {
 			GiftIndex row = Rows ()[0];
 			Click (row.getButton.gameObject);
 			bool reload = id >= 4;
-			Assert.True (RunUntil (() => Lines ("present " + id + " moved") == 1 && (reload ? !gift : row.getButton == null)));
+			Assert.True (RunUntil (() => ServerLines ("present " + id + " moved") == 1 && (reload ? !gift : row.getButton == null)));
 			Assert.Equal (expected[id - 1], read[id - 1] ());
 			Assert.Equal (modes[id - 1], WorldManager.worldMode);
 			if (reload) {
@@ -183,7 +179,7 @@ public class AroundTests : GameTest {
 		}
 
 		EventWindow.SaveUserEventData (7);
-		Assert.True (RunUntil (() => Lines ("insertEventUserScore [device_id=" + Global.deviceId + "&user_value01=0&user_value02=0&user_value03=0&user_value04=7&user_value05=0&login_datetime=") == 1));
+		Assert.True (RunUntil (() => ServerLines ("insertEventUserScore [device_id=" + Global.deviceId + "&user_value01=0&user_value02=0&user_value03=0&user_value04=7&user_value05=0&login_datetime=") == 1));
 		Assert.Empty (EngineLoop.Exceptions);
 	}
 
@@ -191,9 +187,9 @@ public class AroundTests : GameTest {
 	MainManager StartWithAClearedStage () {
 		SaveData.instance.StageSave ((int)WorldManager.Mode.Normal, 1, 3);
 		Leave ();
-		int titleRates = Lines ("disp_type=0]");
+		int titleRates = ServerLines ("disp_type=0]");
 		Start ();
-		Assert.True (RunUntil (() => Lines ("disp_type=0]") == titleRates + 1));
+		Assert.True (RunUntil (() => ServerLines ("disp_type=0]") == titleRates + 1));
 		Frames (10);
 		return MainManager.instance;
 	}
@@ -204,7 +200,7 @@ public class AroundTests : GameTest {
 		Start ();
 		// the version check, not shown (same version), chains to the title rate: an OK-only dialog
 		MainManager main = StartWithAClearedStage ();
-		Assert.Equal (new[] { 2, 2 }, new[] { Lines ("disp_type=3]"), Lines ("disp_type=0]") });
+		Assert.Equal (new[] { 2, 2 }, new[] { ServerLines ("disp_type=3]"), ServerLines ("disp_type=0]") });
 		Assert.True (main.informationDialog.gameObject.activeSelf);
 		Assert.Equal ("Thanks for playing!", main.informationDialogTitle.text);
 		Assert.Equal ("Follow us and get a continue ticket.", main.informationDialog.text);
@@ -225,13 +221,13 @@ public class AroundTests : GameTest {
 		for (int i = 0; i <= SaveData.NoSumMax; i++) {
 			if (i > 0) {
 				main = StartWithAClearedStage ();
-				Assert.Equal (new[] { i + 2, i + 2 }, new[] { Lines ("disp_type=3]"), Lines ("disp_type=0]") });
+				Assert.Equal (new[] { i + 2, i + 2 }, new[] { ServerLines ("disp_type=3]"), ServerLines ("disp_type=0]") });
 				// the once-only entry that was accepted stays hidden
 				Assert.False (main.informationDialog.gameObject.activeSelf);
 			}
-			int results = Lines ("disp_type=2]");
+			int results = ServerLines ("disp_type=2]");
 			main.OpenInformationDialog ((int)MainManager.IncentiveParamsType.StageResultRate);
-			Assert.True (RunUntil (() => Lines ("disp_type=2]") == results + 1));
+			Assert.True (RunUntil (() => ServerLines ("disp_type=2]") == results + 1));
 			Frames (10);
 			Assert.Equal (i < SaveData.NoSumMax, main.informationDialog.gameObject.activeSelf);
 			if (i < SaveData.NoSumMax) {

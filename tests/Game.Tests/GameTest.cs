@@ -60,6 +60,16 @@ public abstract class GameTest : IDisposable {
 		EngineLoop.Run (frames);
 	}
 
+	// The host's `click NAME`: OnClick to the active object of that name, then its frames.
+	protected static void Click (string name) {
+		Program.Command (new[] { "click", name });
+	}
+
+	// How many of the server stand-in's printed lines hold that text.
+	protected int ServerLines (string part) {
+		lock (serverLines) return System.Linq.Enumerable.Count (serverLines, l => l.Contains (part));
+	}
+
 	// Runs frames until the condition holds (requests to the server stand-in answer on other threads).
 	protected static bool RunUntil (Func<bool> condition, int frames = 600) {
 		for (int i = 0; i < frames && !condition (); i++) {

@@ -7,17 +7,8 @@ using Xunit;
 // entered from the host's ModeSelect with their buttons as the player does.
 public class ModeTests : GameTest {
 
-	static GameObject Named (string name) {
-		return EngineLoop.Objects.First (o => o.activeInHierarchy && o.name == name);
-	}
-
 	static T Find<T> () where T : Component {
 		return EngineLoop.Objects.Select (o => o.GetComponent<T> ()).First (c => c != null && c.gameObject.activeInHierarchy);
-	}
-
-	static void Click (string name) {
-		Named (name).SendMessage ("OnClick");
-		EngineLoop.Run (2);
 	}
 
 	// A touch at a screen point, released the next frame: the shot, its flight and landing.

@@ -33,11 +33,6 @@ public class StageFlowTests : GameTest {
 		return EngineLoop.Objects.FirstOrDefault (o => o.activeInHierarchy && o.name == name);
 	}
 
-	static void Click (string name) {
-		Active (name).SendMessage ("OnClick", SendMessageOptions.DontRequireReceiver);
-		EngineLoop.Run (2);
-	}
-
 	void Shoot (int color, float x, float y) {
 		bm.nextBubble.ChangeBubbleColor (color);
 		Input.SetTouch (new Vector2 (x + 320f, y + 480f));

@@ -18,10 +18,6 @@ public class StartupTests : GameTest, IDisposable {
 		Dispose ();
 	}
 
-	int Sent (string text) {
-		lock (serverLines) return serverLines.Count (l => l.Contains (text));
-	}
-
 	int Device (string text) {
 		return device.ToString ().Split ('\n').Count (l => l.Contains (text));
 	}
@@ -54,8 +50,8 @@ public class StartupTests : GameTest, IDisposable {
 		Assert.Equal ("http://more.example/bubblebunny", MainManager.instance.moreUrl);
 		Assert.Equal (1, save.data.loginTotal);
 		Assert.True (File.Exists (Path.Combine (dataPath, "BubbleBunny.db")));
-		Assert.Equal (1, Sent ("updateUserStatus [device_id=&country_code=US&user_name=Player&user_state01=0"));
-		Assert.Equal (1, Sent ("loadAdStatus [device_id=&country_code=US]"));
+		Assert.Equal (1, ServerLines ("updateUserStatus [device_id=&country_code=US&user_name=Player&user_state01=0"));
+		Assert.Equal (1, ServerLines ("loadAdStatus [device_id=&country_code=US]"));
 
 		save.data.diamondPoint = 7;
 		save.data.notificationFlag = true;
@@ -68,13 +64,13 @@ public class StartupTests : GameTest, IDisposable {
 		int session = (int)Time.realtimeSinceStartup - MainManager.instance.startTime;
 		Assert.True (session >= 3);
 		EngineLoop.Pause (true);
-		Assert.True (RunUntil (() => Sent ("insertUserLogin [device_id=" + id + "&total_playtime=" + session + "]") == 1 && Sent ("updateUserStatus [device_id=" + id) == 1));
+		Assert.True (RunUntil (() => ServerLines ("insertUserLogin [device_id=" + id + "&total_playtime=" + session + "]") == 1 && ServerLines ("updateUserStatus [device_id=" + id) == 1));
 		double playTime = save.data.playTime;
 		Assert.Equal (session, playTime);
 		EngineLoop.Pause (false);
 		MainManager.instance.ApplicationQuit ();
 		Assert.Equal (1, Application.quitCount);
-		Assert.True (RunUntil (() => Sent ("insertUserLogin [device_id=" + id) == 2 && Sent ("updateUserStatus [device_id=" + id) == 2));
+		Assert.True (RunUntil (() => ServerLines ("insertUserLogin [device_id=" + id) == 2 && ServerLines ("updateUserStatus [device_id=" + id) == 2));
 
 		Fresh (dataPath);
 		Load ("ModeSelect");
@@ -91,8 +87,8 @@ public class StartupTests : GameTest, IDisposable {
 		Assert.Equal (new[] { 1 }, save.stageStarsData.difficult);
 		Assert.Equal (new[] { 2 }, save.stageStarsData.wednesday);
 		Assert.Equal (new[] { 3 }, save.stageStarsData.eventStage1);
-		Assert.True (RunUntil (() => Sent ("insertUserAction [device_id=" + id + "&action_category=0]") == 1 && Sent ("updateUserStatus [device_id=" + id) == 3));
-		Assert.Equal (1, Sent ("(issued)"));
+		Assert.True (RunUntil (() => ServerLines ("insertUserAction [device_id=" + id + "&action_category=0]") == 1 && ServerLines ("updateUserStatus [device_id=" + id) == 3));
+		Assert.Equal (1, ServerLines ("(issued)"));
 		Assert.Empty (EngineLoop.Exceptions);
 	}
 
@@ -175,10 +171,10 @@ public class StartupTests : GameTest, IDisposable {
 		data.playLockTimer = 1f;
 		EngineLoop.Run (20);
 		Assert.Equal (50, data.playLockStage);
-		Assert.True (RunUntil (() => Sent ("insertUserAction [device_id=") == 1));
+		Assert.True (RunUntil (() => ServerLines ("insertUserAction [device_id=") == 1));
 		Assert.Equal (100, data.playLockStage);
 		Assert.Equal (-1f, data.playLockTimer);
-		Assert.Equal (1, Sent ("&action_state01=0&action_category=6&app_ver=2]"));
+		Assert.Equal (1, ServerLines ("&action_state01=0&action_category=6&app_ver=2]"));
 		Assert.Empty (EngineLoop.Exceptions);
 	}
 
