@@ -47,7 +47,7 @@ public class Effect : MonoBehaviour
                     {
                         this.color.Reset();
                         this.color.enabled = false;
-                        this.sprite.spriteName = this.effectLevel[i].spriteName;
+                        this.sprite.spriteName = this.effectLevel[combo < this.effectLevel[i + 1].combo ? i : i + 1].spriteName;
                         this.sprite.gameObject.transform.localScale = new Vector3(this.sprite.outerUV.width * this.sprite.mainTexture.width, this.sprite.outerUV.height * this.sprite.mainTexture.height, this.sprite.gameObject.transform.localScale.z);
                         this.sprite.alpha = 1.0f;
 

@@ -145,7 +145,7 @@ public class EventWindow : MonoBehaviour {
 			wednesdayButton.GetComponent<BoxCollider>().enabled = false;
 			break;
 			
-		case DayOfWeek.Tuesday:
+		case DayOfWeek.Wednesday:
 			if(MainManager.instance.GetLanguageIsJapanese()){
 				wednesdayButton.transform.FindChild("Date").GetComponent<UILabel>().text = "残り" + (24 - int.Parse(serverDateTime.dt_h)) + "時間";
 			}else{

@@ -291,7 +291,7 @@ public class UtilityOld : MonoBehaviour
 	{ 
 		if(change == null) return string.Empty; 
 		if(string.IsNullOrEmpty (text)) return string.Empty; 
-		for(int i=0; i < change.Length; i++) 
+		for(int i=change.Length-1; i >= 0; i--) 
 		{ 
 			if(change[i] != null) 
 			{ 

@@ -148,13 +148,13 @@ public class AroundTests : GameTest {
 	[Fact]
 	public void EventButtonsFollowTheAdFlagTheServersEventAndClockAndAScoreIsPosted () {
 		StartServer ();
-		Start ("2026-12-15 10:00:00");
+		Start ("2026-12-16 10:00:00");
 		EventWindow ev = Find<EventWindow> ();
 		// the first scene reads ad flag 21 before loadAdStatus answers: the Wednesday button hides; the event shows
 		Assert.False (ev.wednesdayButton.activeSelf);
 		Assert.True (ev.eventWorldButton.activeSelf && ev.event1Button.activeSelf);
-		// a Tuesday (the code's Wednesday day) with no stages, then a Thursday, the event's last day, with 14 stages cleared
-		string[] clocks = { "2026-12-15 10:00:00", "2026-12-31 10:00:00" }, wednesdayLeft = { "14 hours left", "" }, eventLeft = { "6 days left", "13 hours left" };
+		// a Wednesday with no stages, then a Thursday, the event's last day, with 14 stages cleared
+		string[] clocks = { "2026-12-16 10:00:00", "2026-12-31 10:00:00" }, wednesdayLeft = { "14 hours left", "" }, eventLeft = { "6 days left", "13 hours left" };
 		int[] stages = { 0, 14 };
 		for (int i = 0; i < clocks.Length; i++) {
 			SetClock (clocks[i]);

@@ -36,6 +36,7 @@ public class EffectTests : GameTest {
 	[InlineData (3, "combo_good")]
 	[InlineData (5, "combo_good")]
 	[InlineData (7, "combo_great")]
+	[InlineData (10, "combo_max")]
 	public void TweenEffectShowsTheComboLevelAndScalesIn (int combo, string spriteName) {
 		Effect effect = ComboEffect ();
 		effect.sprite.alpha = 0f;

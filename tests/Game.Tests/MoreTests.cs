@@ -25,6 +25,9 @@ public class MoreTests : GameTest {
 		EngineLoop.Run (1);
 		Assert.Same (server ? icon.icon : defaultIcon, renderer.material.mainTexture);
 		Assert.Equal (server ? 16 : 1, renderer.material.mainTexture.width);
+		more.SetActive (false);
+		more.SetActive (true);
+		Assert.Same (server ? icon.icon : defaultIcon, renderer.material.mainTexture);
 		more.SendMessage ("OnClick");
 		Assert.Contains ("OpenURL: " + opened + "\n", device.ToString ());
 		Assert.Empty (EngineLoop.Exceptions);

@@ -73,6 +73,7 @@ public class UtilityTests : GameTest {
 		Assert.True (UtilityOld.HasString ("bubble bunny", "bunny"));
 		Assert.False (UtilityOld.HasString ("bubble", ""));
 		Assert.Equal ("Bunny has 3 stars\nnow", UtilityOld.ReplaceText ("#1 has #2 stars\nnow", "Bunny", 3));
+		Assert.Equal ("a/j", UtilityOld.ReplaceText ("#1/#10", "a", "b", "c", "d", "e", "f", "g", "h", "i", "j"));
 		Assert.Equal (123, UtilityOld.IntegerExtract ("stage12a3"));
 	}
 

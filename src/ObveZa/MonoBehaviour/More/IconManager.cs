@@ -53,7 +53,7 @@ namespace ObveZa.MonoBehaviour.More {
 				mode = Mode.Connect;
 			}
 			var renderer = gameObject.GetComponent<MeshRenderer>();
-			if(renderer != null && renderer.material != null) {
+			if(renderer != null && renderer.material != null && mode != Mode.Complete) {
 				renderer.material.mainTexture = defaultIcon;
 			}
 		}
