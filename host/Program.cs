@@ -28,9 +28,9 @@ public static class Program {
 		Frames (60);
 	}
 
-	// one millisecond of real time a frame lets the game server's replies arrive while the game runs
+	// one millisecond of real time a frame lets the game server's replies arrive while the game runs; a quit ends the frames
 	static void Frames (int count) {
-		for (int i = 0; i < count; i++) {
+		for (int i = 0; i < count && Application.quitCount == 0; i++) {
 			EngineLoop.Frame ();
 			Thread.Sleep (1);
 		}
@@ -38,7 +38,7 @@ public static class Program {
 
 	public static void Run (TextReader input) {
 		string line;
-		while ((line = input.ReadLine ()) != null) {
+		while (Application.quitCount == 0 && (line = input.ReadLine ()) != null) {
 			string[] w = line.Trim ().Split (new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 			if (w.Length == 0 || w[0].StartsWith ("#")) continue;
 			if (w[0] == "quit") break;
@@ -64,9 +64,10 @@ public static class Program {
 			Frames (2);
 			return true;
 		case "click":
-			GameObject target = EngineLoop.Objects.FirstOrDefault (o => o.activeInHierarchy && o.name == w[1]);
+			GameObject[] named = EngineLoop.Objects.Where (o => o.activeInHierarchy && ("/" + PathOf (o.transform)).EndsWith ("/" + w[1])).ToArray ();
+			GameObject target = named.FirstOrDefault (o => o.GetComponents<Collider> ().Any (c => c.enabled));
 			if (target == null) {
-				Console.WriteLine ("no active object " + w[1]);
+				Console.WriteLine ((named.Length == 0 ? "no active object " : "not clickable ") + w[1]);
 				return true;
 			}
 			target.SendMessage ("OnClick", SendMessageOptions.DontRequireReceiver);
@@ -74,6 +75,11 @@ public static class Program {
 			return true;
 		case "back":
 			Input.PressKey (KeyCode.Escape);
+			Frames (2);
+			return true;
+		case "dialog":
+			if (!AndroidJavaObject.PressDialogButton (Array.IndexOf (new[] { "positive", "neutral", "negative" }, w[1])))
+				Console.WriteLine ("no dialog button " + w[1]);
 			Frames (2);
 			return true;
 		case "wait":
@@ -101,9 +107,9 @@ public static class Program {
 	public static void PrintScreen () {
 		foreach (GameObject o in EngineLoop.Objects.Where (o => o.activeInHierarchy)) {
 			UILabel label = o.GetComponent<UILabel> ();
-			if (label != null && label.enabled) Console.WriteLine ("label  " + PathOf (o.transform) + ": " + label.text);
+			if (label != null && label.enabled && label.alpha > 0f) Console.WriteLine ("label  " + PathOf (o.transform) + ": " + label.text);
 			UISprite sprite = o.GetComponent<UISprite> ();
-			if (sprite != null && sprite.enabled) Console.WriteLine ("sprite " + PathOf (o.transform) + ": " + sprite.spriteName + (sprite is UIFilledSprite ? " fill " + sprite.fillAmount.ToString ("0.00") : ""));
+			if (sprite != null && sprite.enabled && sprite.alpha > 0f) Console.WriteLine ("sprite " + PathOf (o.transform) + ": " + sprite.spriteName + (sprite is UIFilledSprite ? " fill " + sprite.fillAmount.ToString ("0.00") : ""));
 			TextMesh mesh = o.GetComponent<TextMesh> ();
 			if (mesh != null) Console.WriteLine ("text   " + PathOf (o.transform) + ": " + mesh.text);
 		}

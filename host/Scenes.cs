@@ -131,6 +131,7 @@ public static class Scenes {
 		go.AddComponent<AndroidManager> ();
 		go.AddComponent<AndroidBackButton> ();
 		AdManager ad = go.AddComponent<AdManager> ();
+		ad.adTable.adList = new AdTable.Ad[] { new AdTable.Ad { adSetting = AdSetting.Banner, company = 1, percentage = 100 } };
 		ad.adTable.statusList = new AdTable.Status[] { new AdTable.Status { adSetting = AdSetting.Exit, string01 = "http://more.example/", string02 = "More" } };
 		AdManager.InfomationData.Unit unit = new AdManager.InfomationData.Unit { adUnitId = "ca-app-pub-0000000000000000/0000000000" };
 		AdManager.InfomationData.Spot spot = new AdManager.InfomationData.Spot { spotID = "0", apiKey = "0" };
@@ -215,6 +216,12 @@ public static class Scenes {
 		LoginBonusWindow (ui);
 		GiftWindow (ui);
 		EventWindows (ui);
+		AdController banner = Obj ("Banner", ui, 0f, -440f).AddComponent<AdController> ();
+		banner.transform.localScale = AdController.Scale.Banner;
+		banner.adType = AdController.AdType.Banner;
+		banner.adSetting = AdSetting.Banner;
+		banner.target = banner.gameObject;
+		banner.camera = Camera.main;
 	}
 
 	static void LoginBonusWindow (Transform ui) {

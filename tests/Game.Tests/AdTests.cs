@@ -121,22 +121,37 @@ public class AdTests : GameTest {
 		Assert.Empty (EngineLoop.Exceptions);
 	}
 
-	// Presses the back key, finds the dialog the device was asked to show and taps its positive button as the device would.
+	// The host's `back` and `dialog positive`: the dialog the device was asked to show, and its positive button pressed.
 	string[] BackKeyThenTapPositive (string dialog) {
-		Input.PressKey (KeyCode.Escape);
-		EngineLoop.Run (1);
+		Program.Command (new[] { "back" });
 		string shown = device.ToString ().Split ('\n').Single (l => l.Contains (dialog));
-		string[] args = shown.Substring (shown.IndexOf ('(') + 1).TrimEnd ('\r', ')').Split (", ");
-		GameObject.Find (args[4]).SendMessage (args[5], args[6]);
-		return args;
+		Program.Command (new[] { "dialog", "positive" });
+		return shown.Substring (shown.IndexOf ('(') + 1).TrimEnd ('\r', ')').Split (", ");
 	}
 
 	[Fact]
-	public void BackKeyOnThePersistentObjectShowsTheQuitDialogWhosePositiveButtonQuits () {
+	public void BackThenTheQuitDialogsPositiveButtonSavesAndEndsTheRun () {
 		Load ("ModeSelect");
-		string[] args = BackKeyThenTapPositive ("com.obveza.cross.AlertDialog.show(");
-		Assert.Equal (new[] { "Manager", "Positive" }, args[4..6]);
+		SaveData.instance.data.diamondPoint = 7;
+		Program.Run (new StringReader ("back\ndialog positive\nscreen\n"));
+		Assert.Contains ("AlertDialog.show(17301543, BubbleBunny, Quit the game?, Yes, Manager, Positive, ", device.ToString ());
 		Assert.Equal (1, Application.quitCount);
+		Assert.DoesNotContain ("UI Root/StageButton", device.ToString ());
+		Fresh (dataPath);
+		Assert.Equal (7, Persistent ().data.diamondPoint);
+		Assert.Empty (EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void ModeSelectShowsItsBannerAndLeavingTheSceneClosesIt () {
+		Load ("ModeSelect");
+		Assert.Equal (1, Count ("com.obveza.ad.MediationBunnerManager.load(Manager, "));
+		Assert.Contains (", 95, 880, 545, 960, ca-app-pub-0000000000000000/0000000000)", device.ToString ());
+		Assert.Equal (1, Count ("Banner : Mediation : OnShowSuccess"));
+		Assert.Equal (0, Count ("MediationBunnerManager.close()"));
+		Click ("StageButton");
+		Assert.True (RunUntil (() => Application.loadedLevelName == "StageSelect000"));
+		Assert.Equal (1, Count ("MediationBunnerManager.close()"));
 		Assert.Empty (EngineLoop.Exceptions);
 	}
 

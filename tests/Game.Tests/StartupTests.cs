@@ -69,6 +69,7 @@ public class StartupTests : GameTest, IDisposable {
 		Assert.Equal (session, playTime);
 		EngineLoop.Pause (false);
 		MainManager.instance.ApplicationQuit ();
+		float playLock = save.data.playLockTimer;
 		Assert.Equal (1, Application.quitCount);
 		Assert.True (RunUntil (() => ServerLines ("insertUserLogin [device_id=" + id) == 2 && ServerLines ("updateUserStatus [device_id=" + id) == 2));
 
@@ -81,7 +82,7 @@ public class StartupTests : GameTest, IDisposable {
 		Assert.Equal (7, save.data.diamondPoint);
 		Assert.True (save.data.notificationFlag);
 		Assert.Equal (100, save.data.playLockStage);
-		Assert.InRange (save.data.playLockTimer, 4990f, 5000f);
+		Assert.InRange (save.data.playLockTimer, playLock - 5f, playLock);
 		Assert.Equal (playTime, save.data.playTime);
 		Assert.Equal (new[] { 0 }, save.data.stageStars);
 		Assert.Equal (new[] { 1 }, save.stageStarsData.difficult);

@@ -6,7 +6,7 @@ using UnityEngine;
 
 namespace Prime31 {
 	public static class GoogleIAB {
-		public static Func<string, string, GooglePurchase> testPurchaseAnswer;
+		internal static Func<string, string, GooglePurchase> testPurchaseAnswer;
 		static List<GooglePurchase> owned = new List<GooglePurchase> ();
 
 		public static void init (string publicKey) {

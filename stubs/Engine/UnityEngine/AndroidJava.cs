@@ -1,4 +1,5 @@
 // Stand-in for UnityEngine (Unity 4): AndroidJavaObject/AndroidJavaClass, the Android device and its plug-ins; the com.obveza plug-ins answer as UnitySendMessage would, on the next frame.
+// The device keeps the alert dialog last shown; PressDialogButton is its user pressing one of the dialog's buttons.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,6 +8,7 @@ namespace UnityEngine {
 	public class AndroidJavaObject {
 		protected string className;
 		string manager, id;
+		static object[] dialog;
 
 		protected AndroidJavaObject () {
 		}
@@ -52,6 +54,8 @@ namespace UnityEngine {
 
 		void Invoke (string methodName, object[] args) {
 			Console.WriteLine ("AndroidJava: " + className + "." + methodName + "(" + Format (args) + ")");
+			if (methodName == "show" && className.Contains ("Dialog"))
+				dialog = args;
 			if (className == "com.obveza.runtimepermissions.RuntimePermissions" && methodName == "requestPermissions") {
 				string[] permissions = (string[])args[5];
 				if (permissions.Length == 0)
@@ -74,6 +78,17 @@ namespace UnityEngine {
 				if (methodName == "close")
 					AndroidMessages.Send (manager, "OnCloseSuccess", id);
 			}
+		}
+
+		// button: 0 positive, 1 neutral, 2 negative; each is text, object name, method, value after the icon, title and message.
+		// A button without text is not on the dialog.
+		public static bool PressDialogButton (int button) {
+			if (dialog == null || button < 0 || string.IsNullOrEmpty ((string)dialog[3 + 4 * button]))
+				return false;
+			Console.WriteLine ("AndroidJava: dialog button " + dialog[3 + 4 * button]);
+			AndroidMessages.Send ((string)dialog[4 + 4 * button], (string)dialog[5 + 4 * button], (string)dialog[6 + 4 * button]);
+			dialog = null;
+			return true;
 		}
 
 		static string Format (object[] args) {

@@ -48,7 +48,9 @@ namespace UnityEngine {
 		public static void Reset (string dataPath, int seed) {
 			System.Text.Encoding.RegisterProvider (System.Text.CodePagesEncodingProvider.Instance);
 			building = inFrame = false;
-			foreach (GameObject go in objects.ToArray ()) if (go && go.transform.parent == null) Object.DestroyImmediate (go);
+			// an OnDisable may create an object (a device message): destroy until none is left
+			while (objects.Any (go => go && go.transform.parent == null))
+				foreach (GameObject go in objects.ToArray ()) if (go && go.transform.parent == null) Object.DestroyImmediate (go);
 			objects.Clear ();
 			destroyQueue.Clear ();
 			pendingStart.Clear ();
