@@ -137,9 +137,9 @@ public class AdTests : GameTest {
 		Assert.Contains ("AlertDialog.show(17301543, BubbleBunny, Quit the game?, Yes, Manager, Positive, ", device.ToString ());
 		Assert.Equal (1, Application.quitCount);
 		Assert.DoesNotContain ("UI Root/StageButton", device.ToString ());
+		Assert.Empty (EngineLoop.Exceptions);
 		Fresh (dataPath);
 		Assert.Equal (7, Persistent ().data.diamondPoint);
-		Assert.Empty (EngineLoop.Exceptions);
 	}
 
 	[Fact]
