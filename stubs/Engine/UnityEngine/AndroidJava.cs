@@ -8,7 +8,7 @@ namespace UnityEngine {
 	public class AndroidJavaObject {
 		protected string className;
 		string manager, id;
-		static object[] dialog;
+		internal static object[] dialog;
 
 		protected AndroidJavaObject () {
 		}

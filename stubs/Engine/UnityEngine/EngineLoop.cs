@@ -64,6 +64,7 @@ namespace UnityEngine {
 			Time.frameCount = 0;
 			Input.Clear ();
 			Physics.Clear ();
+			AndroidJavaObject.dialog = null;
 			Random.seed = seed;
 			Application.persistentDataPath = dataPath;
 		}
