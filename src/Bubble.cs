@@ -394,7 +394,7 @@ public class Bubble : MonoBehaviour {
 
 	public void deleteDiamond()
 	{
-		Destroy(diamondSprite);
+		diamondSprite.gameObject.SetActive(false);
 	}
 
     /// <summary>

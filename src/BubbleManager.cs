@@ -930,10 +930,12 @@ public class BubbleManager : MonoBehaviour {
 			}
 		}
 		nextBubbleBuff.ChangeBubbleColor(nextNextBubble.bubbleColor);
-		if (!flag) {
+		if (!flag && randColorList.Count > 0) {
 			nextBubbleBuff.ChangeBubbleColor(randColorList[Random.Range(0, randColorList.Count)]);
 		}
-		nextNextBubble.ChangeBubbleColor(randColorList[Random.Range(0, randColorList.Count)]);
+		if (randColorList.Count > 0) {
+			nextNextBubble.ChangeBubbleColor(randColorList[Random.Range(0, randColorList.Count)]);
+		}
 
 		nextBubbleBuff.SwapTweenStart(0f, 0f);
 		
@@ -1236,11 +1238,10 @@ public class BubbleManager : MonoBehaviour {
 					}
 				}	
 			}
-		} else {
-			for (int i = cntRayBubble; i < rayBubbleTotal; i++) {
-				if (rayBubbles [i].gameObject.activeSelf) {
-					rayBubbles[i].gameObject.SetActive(false);
-				}
+		}
+		for (int i = cntRayBubble; i < rayBubbleTotal; i++) {
+			if (rayBubbles [i].gameObject.activeSelf) {
+				rayBubbles[i].gameObject.SetActive(false);
 			}
 		}
 	}
@@ -1550,6 +1551,12 @@ public class BubbleManager : MonoBehaviour {
 			}
 			// バブルが配置されていた場合、高さを一つずらして
 			y++;
+			if (y > bubbleTotalY-1) {
+				ballUnderMaxFlag = true;
+				releaseCheckFlag = true;
+				notExplosionTime = 2;
+				return;
+			}
 			if (y % 2 == 0) {
 				// Y軸が偶数の場合で
 				if (bRight) {
@@ -2270,7 +2277,7 @@ public class BubbleManager : MonoBehaviour {
 		List<int> checkRotationsList = new List<int>{0, 1, 2, 3, 4, 5};
 		int checkRotation = -1;
 		for (int i = 6; i > 0; i--) {
-			checkRotation = Random.Range(0, i-1);
+			checkRotation = Random.Range(0, i);
 			switch (checkRotationsList[checkRotation]) {
 			case 0:
 				if (CheckBubbleActiveAndCreateBother(x-1, y)) {
@@ -2348,7 +2355,7 @@ public class BubbleManager : MonoBehaviour {
 		List<int> checkRotationsList = new List<int>{0, 1, 2, 3, 4, 5};
 		int checkRotation = -1;
 		for (int i = 6; i > 0; i--) {
-			checkRotation = Random.Range(0, i-1);
+			checkRotation = Random.Range(0, i);
 			switch (checkRotationsList[checkRotation]) {
 			case 0:
 				if (CheckBubbleActiveAndCreateBase(x-1, y)) {

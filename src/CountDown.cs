@@ -43,6 +43,7 @@ public class CountDown : MonoBehaviour {
             this.gameObject.SetActive(true);
         }
         this.numberCurrent = numberStart;
+        this.countDownFlag = true;
         this.backSprite.fillAmount = 1.0f;
 
         this.numberSprite.spriteName = "num_" + numberCurrent;

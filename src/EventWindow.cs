@@ -161,6 +161,7 @@ public class EventWindow : MonoBehaviour {
 			int eend_d = int.Parse(eventEndTime.Substring(3, 2));
 			int eend_h = int.Parse(eventEndTime.Substring(6, 2));
 			System.DateTime eend_dt = new System.DateTime(int.Parse(serverDateTime.dt_y), eend_m, eend_d);
+			if (eend_dt < dt) eend_dt = eend_dt.AddYears(1);
 			TimeSpan diff = (eend_dt - dt);
 			int day = (int)diff.Days; //日付(day)
 			int hour = day * 24 + eend_h - int.Parse(serverDateTime.dt_h); //時間(hour)
@@ -355,6 +356,9 @@ public class EventWindow : MonoBehaviour {
 		System.DateTime eend_dt = new System.DateTime(int.Parse(serverDateTime.dt_y), eend_m, eend_d);
 		System.DateTime estart_dt = new System.DateTime(int.Parse(serverDateTime.dt_y), estart_m, estart_d);
 		System.DateTime dt = new System.DateTime(int.Parse(serverDateTime.dt_y), int.Parse(serverDateTime.dt_M), int.Parse(serverDateTime.dt_d));
+		if (eend_dt < estart_dt) {
+			if (dt >= estart_dt) eend_dt = eend_dt.AddYears(1); else estart_dt = estart_dt.AddYears(-1);
+		}
 		if (dt >= estart_dt && dt <= eend_dt) {
 			if (estart_d == int.Parse(serverDateTime.dt_d) && estart_h > int.Parse(serverDateTime.dt_h)) {
 				return false;
@@ -381,6 +385,9 @@ public class EventWindow : MonoBehaviour {
 		System.DateTime eend_dt = new System.DateTime(int.Parse(serverDateTime.dt_y), eend_m, eend_d);
 		System.DateTime estart_dt = new System.DateTime(int.Parse(serverDateTime.dt_y), estart_m, estart_d);
 		System.DateTime dt = new System.DateTime(int.Parse(serverDateTime.dt_y), int.Parse(serverDateTime.dt_M), int.Parse(serverDateTime.dt_d));
+		if (eend_dt < estart_dt) {
+			if (dt >= estart_dt) eend_dt = eend_dt.AddYears(1); else estart_dt = estart_dt.AddYears(-1);
+		}
 		if (dt >= estart_dt && dt <= eend_dt) {
 			if (estart_d == int.Parse(serverDateTime.dt_d) && estart_h > int.Parse(serverDateTime.dt_h)) {
 				return false;

@@ -25,5 +25,8 @@ public class GameFeatButton : MonoBehaviour {
         AndroidJavaObject m_activity = m_unityActivity.GetStatic<AndroidJavaObject>("currentActivity");
 
         controller.CallStatic("show", m_activity);
+        m_activity.Dispose();
+        m_unityActivity.Dispose();
+        controller.Dispose();
     }
 }

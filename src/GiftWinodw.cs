@@ -34,6 +34,9 @@ public class GiftWinodw : MonoBehaviour {
 	/// <summary>ajax operation</summary>
 	private ObveZa.MonoBehaviour.WWW.Json.JsonOperation jsonOperation;
 	
+	/// <summary>history ajax operation</summary>
+	private ObveZa.MonoBehaviour.WWW.Json.JsonOperation historyOperation;
+	
 	/// <summary>new text object</summary>
 	public UILabel newLabel;
 	
@@ -156,15 +159,15 @@ public class GiftWinodw : MonoBehaviour {
 		}
 		draggablePanel.transform.localPosition = draggablePanelDefaultPosition;
 		draggablePanel.clipRange = draggablePanelDefaultClipRange;
-		jsonOperation = ObveZa.MonoBehaviour.WWW.Json.JsonManager.Create("https://game-api.example/bubble6web/rest/user/requestPresentHistory", GetHistorySuccess, "device_id", Global.deviceId);
-		jsonOperation.Start();
+		historyOperation = ObveZa.MonoBehaviour.WWW.Json.JsonManager.Create("https://game-api.example/bubble6web/rest/user/requestPresentHistory", GetHistorySuccess, "device_id", Global.deviceId);
+		historyOperation.Start();
 	}
 	
 	/// <summary>
 	/// get get history successes
 	/// </summary>
 	private void GetHistorySuccess() {
-		Data data = jsonOperation.GetJson<Data>();
+		Data data = historyOperation.GetJson<Data>();
 		CreateIndex(data);
 		for (int i = 0; i < indexList.Count; i++) {
 			indexList[i].Hide();
@@ -250,7 +253,7 @@ public class GiftWinodw : MonoBehaviour {
 	/// update drag collider
 	/// </summary>
 	private void UpdateDragCollider() {
-		dragCollider.transform.localScale = new Vector3(dragCollider.transform.localScale.x, indexHeight * indexList.Count, dragCollider.transform.localScale.x);
+		dragCollider.transform.localScale = new Vector3(dragCollider.transform.localScale.x, indexHeight * indexList.Count, dragCollider.transform.localScale.z);
 	}
 
 	/// <summary>

@@ -119,7 +119,7 @@ public class MainManager : MonoBehaviour
 		SaveUserStatus ();
 		SaveUserLogin ();
 		SetNotification ();
-		Application.Quit ();
+		StartCoroutine (Wait ());
 	}
 
 	public IEnumerator Wait ()
@@ -181,15 +181,14 @@ public class MainManager : MonoBehaviour
 		operationList.Add (operation);
 		if (operationList.Count == 1) {
 			operationList [0].Start ();
-			operationList.Remove (operationList [0]);
 		}
 	}
 
 	private void JsonOperationFinish ()
 	{
+		operationList.Remove (operationList [0]);
 		if (operationList.Count > 0) {
 			JsonOperation operation = operationList [0];
-			operationList.Remove (operationList [0]);
 			operation.Start ();
 		}
 	}

@@ -18,7 +18,8 @@ public class SceneManager2 : MonoBehaviour {
 
 	void Awake () {
 		if (instance != null)	{
-			Destroy (this);
+			gameObject.SetActive (false);
+			Destroy (gameObject);
 			return;
 		}
 		instance = this;	

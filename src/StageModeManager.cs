@@ -160,7 +160,7 @@ public class StageModeManager : GameManager
 			{
 				SaveData.instance.data.chancePoint++;
 
-				if(stageNumber >= 0)
+				if(stageNumber > 0)
 				{
 					if(stageNumber > stageStarsCount || starTotal > stageStars[stageNumber - 1])
 					{

@@ -22,7 +22,7 @@ public class Utility : Singleton<Utility> {
 	public static bool Japanese {get{ return CountryCode.ToLower () == "jp";}}
 
 	public static string AdvertisingId {
-		get{ return Cross.Android.UserData.DeviceModel;}		
+		get{ return Cross.Android.UserData.AdvertisingId;}		
 	}
 
 	public static string DeviceId { get {

@@ -983,7 +983,7 @@ public class UtilityOld : MonoBehaviour
 				children.Add(child); 
 			} 
 		} 
-		if(children == null && children.Count <= 0) return; 
+		if(children == null || children.Count <= 0) return; 
 		// サイズが大きさが正しいか. 
 		List<Vector2> sizeList = new List<Vector2>(); 
 		Rect rect = new Rect(0, 0, 0, 0); 
@@ -1081,7 +1081,7 @@ public class UtilityOld : MonoBehaviour
 				children.Add(child); 
 			} 
 		} 
-		if(children == null && children.Count <= 0) return; 
+		if(children == null || children.Count <= 0) return; 
 		// サイズが大きさが正しいか. 
 		List<Vector2> sizeList = new List<Vector2>(); 
 		Rect rect = new Rect(0, 0, 0, 0); 
@@ -1221,7 +1221,7 @@ public class UtilityOld : MonoBehaviour
 				result += character; 
 			} 
 		} 
-		return int.Parse (result); 
+		return result == string.Empty ? 0 : int.Parse (result); 
 	} 
 	//===================================================================================== 
 	// 文字列を合体させる 

@@ -165,15 +165,9 @@ static class Program {
 				["dt_h"] = now.Hour.ToString ("00"), ["dt_m"] = now.Minute.ToString ("00"), ["dt_s"] = now.Second.ToString ("00")
 			};
 		case "/bubble6web/rest/battle/LoadCurrentEvent":
-			// The periods are days relative to today, kept inside this year (the game takes the year from the clock).
+			// The periods are days relative to today.
 			JsonNode ev = data["event"];
-			Func<string, string, string> day = (key, hour) => {
-				DateTime at = now.Date.AddDays ((int)ev[key]);
-				if (at.Year != now.Year) {
-					at = at < now ? new DateTime (now.Year, 1, 1) : new DateTime (now.Year, 12, 31);
-				}
-				return at.ToString ("MM/dd ", CultureInfo.InvariantCulture) + hour;
-			};
+			Func<string, string, string> day = (key, hour) => now.Date.AddDays ((int)ev[key]).ToString ("MM/dd ", CultureInfo.InvariantCulture) + hour;
 			JsonObject bean = new JsonObject {
 				["eventId"] = (int)ev["eventId"],
 				["ttlStartDatetime"] = day ("ttlStartDays", "00:00"), ["ttlEndDatetime"] = day ("ttlEndDays", "23:59"),

@@ -133,7 +133,7 @@ public class AdTests : GameTest {
 	public void BackThenTheQuitDialogsPositiveButtonSavesAndEndsTheRun () {
 		Load ("ModeSelect");
 		SaveData.instance.data.diamondPoint = 7;
-		Program.Run (new StringReader ("back\ndialog positive\nscreen\n"));
+		Program.Run (new StringReader ("back\ndialog positive\nwait 600\nscreen\n"));
 		Assert.Contains ("AlertDialog.show(17301543, BubbleBunny, Quit the game?, Yes, Manager, Positive, ", device.ToString ());
 		Assert.Equal (1, Application.quitCount);
 		Assert.DoesNotContain ("UI Root/StageButton", device.ToString ());

@@ -153,12 +153,12 @@ public class AroundTests : GameTest {
 		// the first scene reads ad flag 21 before loadAdStatus answers: the Wednesday button hides; the event shows
 		Assert.False (ev.wednesdayButton.activeSelf);
 		Assert.True (ev.eventWorldButton.activeSelf && ev.event1Button.activeSelf);
-		// a Wednesday with no stages, then a Thursday, the event's last day, with 14 stages cleared
-		string[] clocks = { "2026-12-16 10:00:00", "2026-12-31 10:00:00" }, wednesdayLeft = { "14 hours left", "" }, eventLeft = { "6 days left", "13 hours left" };
-		int[] stages = { 0, 14 };
+		// a Wednesday with no stages, then with 14 stages cleared a Thursday and a Friday, the event running into the new year
+		string[] clocks = { "2026-12-16 10:00:00", "2026-12-31 10:00:00", "2027-01-01 10:00:00" }, wednesdayLeft = { "14 hours left", "", "" };
+		int[] stages = { 0, 14, 14 };
 		for (int i = 0; i < clocks.Length; i++) {
 			SetClock (clocks[i]);
-			SaveData.instance.data.stageStars.AddRange (Enumerable.Repeat (3, stages[i]));
+			SaveData.instance.data.stageStars = Enumerable.Repeat (3, stages[i]).ToList ();
 			Load ("ModeSelect");
 			ev = Find<EventWindow> ();
 			Assert.True (RunUntil (() => ev.event1Button.transform.FindChild ("Title").GetComponent<UILabel> ().text == "Event Stage!"));
@@ -173,7 +173,7 @@ public class AroundTests : GameTest {
 			Assert.Equal (wednesdayLeft[i], ev.wednesdayButton.transform.FindChild ("Date").GetComponent<UILabel> ().text);
 			Assert.Equal (wednesdayLeft[i] == "" ? "lock" : "frame_9_2", ev.wednesdayButton.transform.FindChild ("Icon").GetComponent<UISprite> ().spriteName);
 			Assert.Equal (wednesdayLeft[i] != "", ev.wednesdayButton.GetComponent<BoxCollider> ().enabled);
-			Assert.Equal (eventLeft[i], ev.event1Button.transform.FindChild ("Date").GetComponent<UILabel> ().text);
+			Assert.Equal ("6 days left", ev.event1Button.transform.FindChild ("Date").GetComponent<UILabel> ().text);
 			Assert.Equal ("frame_9_2", ev.event1Button.transform.FindChild ("Icon").GetComponent<UISprite> ().spriteName);
 			Assert.True (ev.event1Button.GetComponent<BoxCollider> ().enabled);
 		}

@@ -54,6 +54,22 @@ public class BoardTests : GameTest {
 		Assert.True (bm.fallBubbles[1, 2].sprite.transform.localPosition.y < 0f);
 	}
 
+	// A falling bubble whose diamond was deleted before still falls when what it hung from pops.
+	[Fact]
+	public void ABubbleWhoseDiamondWasDeletedFallsWithoutIt () {
+		Play (10,
+			"a--22---",
+			"--a-a---",
+			"--1-----");
+		bm.fallBubbles[1, 2].deleteDiamond ();
+		EngineLoop.Run (1);
+		bm.nextBubble.ChangeBubbleColor (1);
+		Shoot (0f, 200f);
+		Assert.Empty (EngineLoop.Exceptions);
+		Assert.Equal (1, LiveCount ());
+		Assert.True (bm.fallBubbles[1, 2].gameObject.activeSelf);
+	}
+
 	[Theory]
 	[InlineData (-170f, 3, 0)]
 	[InlineData (50f, 3, 4)]
@@ -72,6 +88,18 @@ public class BoardTests : GameTest {
 		Shoot (-x, 150f);
 		Assert.Equal (before + 2, LiveCount ());
 		Assert.Empty (EngineLoop.Exceptions);
+	}
+
+	// A board filled to its last row: the shot that docks under it is game over.
+	[Fact]
+	public void AShotThatDocksUnderTheLastRowEndsTheStage () {
+		Play (10, new[] { "1*******" }.Concat (Enumerable.Repeat ("********", 9)).ToArray ());
+		int before = LiveCount ();
+		Shoot (0f, 200f, 60);
+		Assert.Empty (EngineLoop.Exceptions);
+		Assert.True (bm.ballUnderMaxFlag);
+		Assert.True (stage.resultWindow.gameObject.activeSelf);
+		Assert.Equal (before, LiveCount ());
 	}
 
 	// The shot (colour 1) hits (0,4) and docks at (1,3), beside (0,3) and (0,4).

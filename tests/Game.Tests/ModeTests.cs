@@ -114,6 +114,20 @@ public class ModeTests : GameTest {
 		Assert.Empty (EngineLoop.Exceptions);
 	}
 
+	// Once the last normal colours have popped, the next shot still flies with the colour it holds and docks.
+	[Fact]
+	public void AShotAfterTheLastNormalColourPoppedStillDocks () {
+		StageData.data = new string[] { "20", "***11***".PadRight (80, '-') };
+		Enter ("ClassicButton", "Classic");
+		BubbleManager bm = Find<BubbleManager> ();
+		bm.nextBubble.ChangeBubbleColor (0);
+		Tap (320f, 700f, 30);
+		Assert.Equal (30, Find<GameManager> ().score.currentValue);
+		Tap (320f, 700f, 30);
+		Assert.Empty (EngineLoop.Exceptions);
+		Assert.Equal (7, bm.bubbles.Cast<Bubble> ().Count (b => b.gameObject.activeSelf));
+	}
+
 	// Passing the first threshold (100): the board goes off and back, one level up, a full and faster clock that
 	// waits for the next tap.
 	[Fact]

@@ -74,7 +74,7 @@ public class SceneTests : GameTest {
 
 	[Fact]
 	public void SceneManager2FadesOutLoadsTheLevelAndFadesIn () {
-		EngineLoop.RegisterScene ("Next", () => new GameObject ("NextScene"));
+		EngineLoop.RegisterScene ("Next", () => { new GameObject ("NextScene"); new GameObject ("NextFade").AddComponent<SceneManager2> (); });
 		EngineLoop.RegisterScene ("Other", () => new GameObject ("OtherScene"));
 		new GameObject ("OldScene");
 		GameObject persistent = new GameObject ("Manager");
@@ -98,6 +98,7 @@ public class SceneTests : GameTest {
 		Assert.NotNull (GameObject.Find ("NextScene"));
 		Assert.Same (scenes, SceneManager2.instance);
 		Assert.True (RunUntil (() => fadeSprite.alpha <= 0f, 30));
+		Assert.Null (GameObject.Find ("NextFade"));
 		EngineLoop.Run (30);
 		Assert.Equal ("Next", Application.loadedLevelName);
 

@@ -70,8 +70,7 @@ public class StartupTests : GameTest, IDisposable {
 		EngineLoop.Pause (false);
 		MainManager.instance.ApplicationQuit ();
 		float playLock = save.data.playLockTimer;
-		Assert.Equal (1, Application.quitCount);
-		Assert.True (RunUntil (() => ServerLines ("insertUserLogin [device_id=" + id) == 2 && ServerLines ("updateUserStatus [device_id=" + id) == 2));
+		Assert.True (RunUntil (() => ServerLines ("insertUserLogin [device_id=" + id) == 2 && ServerLines ("updateUserStatus [device_id=" + id) == 2 && Application.quitCount == 1));
 
 		Fresh (dataPath);
 		Load ("ModeSelect");

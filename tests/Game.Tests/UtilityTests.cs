@@ -75,6 +75,7 @@ public class UtilityTests : GameTest {
 		Assert.Equal ("Bunny has 3 stars\nnow", UtilityOld.ReplaceText ("#1 has #2 stars\nnow", "Bunny", 3));
 		Assert.Equal ("a/j", UtilityOld.ReplaceText ("#1/#10", "a", "b", "c", "d", "e", "f", "g", "h", "i", "j"));
 		Assert.Equal (123, UtilityOld.IntegerExtract ("stage12a3"));
+		Assert.Equal (0, UtilityOld.IntegerExtract ("stage"));
 	}
 
 	[Theory]
@@ -267,6 +268,8 @@ public class UtilityTests : GameTest {
 	[Fact]
 	public void DeviceModelAndVersionComeFromTheDevice () {
 		Assert.Equal (SystemInfo.deviceModel, Utility.DeviceModel);
+		Assert.NotEqual (Utility.DeviceModel, Utility.AdvertisingId);
+		Assert.Contains ("com.obveza.cross.UserData.getAdvertisingId()", device.ToString ());
 		Assert.True (Utility.VersionCode > 0);
 		Assert.False (string.IsNullOrEmpty (Utility.VersionName));
 	}

@@ -18,6 +18,7 @@ namespace Cross.Android {
 				return string.Empty;
 			}
 		}
+		public static string AdvertisingId { get { return new AndroidJavaClass (ClassName).CallStatic<string> ("getAdvertisingId"); } }
 		public static string CountryCode { get { return new AndroidJavaClass (ClassName).CallStatic<string> ("getCountry"); } }
 		public static string CountryCodeSim { get { return new AndroidJavaClass (ClassName).CallStatic<string> ("getSimCountryIso"); } }
 		public static string CountryCodeSimOrLanguage {

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine {
-	public class AndroidJavaObject {
+	public class AndroidJavaObject : IDisposable {
 		protected string className;
 		string manager, id;
 		internal static object[] dialog;
@@ -37,6 +37,9 @@ namespace UnityEngine {
 
 		public override string ToString () {
 			return className;
+		}
+
+		public void Dispose () {
 		}
 
 		T Answer<T> (string name) {

@@ -7,8 +7,8 @@ namespace UnityEngine {
 		[NonSerialized] internal GameObject go;
 		[NonSerialized] internal bool awoken, live, started;
 
-		public GameObject gameObject { get { return go; } internal set { go = value; } }
-		public Transform transform { get { return go.transform; } }
+		public GameObject gameObject { get { if (destroyed) throw new MissingReferenceException (GetType ().Name); return go; } internal set { go = value; } }
+		public Transform transform { get { return gameObject.transform; } }
 		internal override bool Alive { get { return !destroyed && go != null && !go.destroyed; } }
 		public override string name { get { return go.name; } set { go.name = value; } }
 
@@ -20,6 +20,11 @@ namespace UnityEngine {
 		public void SendMessage (string methodName) { go.SendMessage (methodName); }
 
 		internal virtual bool ShouldBeLive { get { return go.activeInHierarchy; } }
+	}
+
+	// A destroyed component's object read, as Unity refuses it.
+	public class MissingReferenceException : Exception {
+		public MissingReferenceException (string type) : base ("The object of type '" + type + "' has been destroyed but you are still trying to access it.") { }
 	}
 
 	public class Behaviour : Component {

@@ -40,7 +40,7 @@ namespace UnityEngine {
 			else if (c is Transform) DestroyGameObject (c.gameObject);
 			else if (c != null) {
 				TearDown (c);
-				c.gameObject.components.Remove (c);
+				c.go.components.Remove (c);
 			} else obj.destroyed = true;
 		}
 
