@@ -37,6 +37,7 @@ namespace JALNEDOR
 
 			AndroidJavaClass androidJavaClass = new AndroidJavaClass("com.obveza.runtimepermissions.RuntimePermissions");
 			androidJavaClass.CallStatic("requestPermissions", useDialog, _instance.gameObject.name, title, message, button, PermissionExtentions.ToStringArray(permissionsList));
+			androidJavaClass.Dispose();
 		}
 
 		public void OnNoPermissionsRoot()

@@ -92,6 +92,7 @@ public class AdTests : GameTest {
 		Assert.Equal (served, interstitial.SelectedCompany);
 		Assert.Equal (1, Count (call));
 		Assert.Equal (results, string.Join (", ", events.Distinct ()));
+		Assert.Equal (1, events.Count (e => e.StartsWith ("load ")));
 		Assert.Empty (EngineLoop.Exceptions);
 	}
 
@@ -118,6 +119,34 @@ public class AdTests : GameTest {
 		string[] args = BackKeyThenTapPositive ("com.obveza.ad.AdMobDialog.show(");
 		Assert.Equal (new[] { "17301543", "Bubble Bunny", "Quit?", "Quit", "Exit", "Positive", "yes", "More", "Exit", "Neutral", "", "No", "", "", "" }, args);
 		Assert.Equal (quits, Application.quitCount);
+		Assert.Empty (EngineLoop.Exceptions);
+	}
+
+	// Loaded online, the exit dialog stays the loaded one offline: the logs of its show answers do not replace it.
+	[Fact]
+	public void OfflineTheBackKeyShowsTheLoadedExitDialogEachTime () {
+		Manager (Ad (AdSetting.Exit, 1, 100));
+		GameObject exit = new GameObject ("Exit");
+		exit.SetActive (false);
+		AdController dialog = exit.AddComponent<AdController> ();
+		dialog.adType = AdController.AdType.Dialog;
+		dialog.adSetting = AdSetting.Exit;
+		dialog.show = false;
+		dialog.alertDialogEnglish = dialog.alertDialogJapanese = new AdController.AlertDialog (Cross.Android.R.drawable.ic_dialog_alert, "Bubble Bunny", "Quit?",
+			new AdController.AlertDialog.Button ("Yes", exit, "Positive", "yes"), new AdController.AlertDialog.Button ("", exit, "Neutral", ""), new AdController.AlertDialog.Button ("No", null, "", ""));
+		exit.SetActive (true);
+		EngineLoop.Run (3);
+		Assert.True (dialog.IsLoaded);
+		Application.internetReachability = NetworkReachability.NotReachable;
+		try {
+			Program.Command (new[] { "back" });
+			Program.Command (new[] { "back" });
+		} finally {
+			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		}
+		Assert.Equal (2, Count ("Dialog : ObveZa : OnShowSuccess"));
+		Assert.Equal (2, Count ("com.obveza.ad.AdMobDialog.show("));
+		Assert.Equal (0, Count ("AdDialogNormal"));
 		Assert.Empty (EngineLoop.Exceptions);
 	}
 

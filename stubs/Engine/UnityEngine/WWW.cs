@@ -20,7 +20,7 @@ namespace UnityEngine {
 		}
 	}
 
-	public class WWW {
+	public class WWW : IDisposable {
 		static readonly HttpClient client = new HttpClient ();
 		readonly string url;
 		volatile bool done;
@@ -74,6 +74,10 @@ namespace UnityEngine {
 				error = e.Message;
 			}
 			done = true;
+		}
+
+		public void Dispose () {
+			result = new byte[0];
 		}
 
 		int BigEndian (int at) {

@@ -768,9 +768,9 @@ namespace Cross.Android.Ad {
 
 						if(args[i] == null) {
 							
-							text += "_";
+							text += i == 0 ? string.Empty : "_";
 							
-						} else if(string.IsNullOrEmpty(text)) {
+						} else if(i == 0) {
 	
 							text += args[i].ToString();
 	
@@ -835,9 +835,9 @@ namespace Cross.Android.Ad {
 
 						if(args[i] == null) {
 							
-							text += "_";
+							text += i == 0 ? string.Empty : "_";
 							
-						} else if(string.IsNullOrEmpty(text)) {
+						} else if(i == 0) {
 	
 							text += args[i].ToString();
 	
@@ -900,9 +900,9 @@ namespace Cross.Android.Ad {
 
 						if(args[i] == null) {
 							
-							text += "_";
+							text += i == 0 ? string.Empty : "_";
 							
-						} else if(string.IsNullOrEmpty(text)) {
+						} else if(i == 0) {
 	
 							text += args[i].ToString();
 	
@@ -950,9 +950,9 @@ namespace Cross.Android.Ad {
 
 						if(args[i] == null) {
 							
-							text += "_";
+							text += i == 0 ? string.Empty : "_";
 							
-						} else if(string.IsNullOrEmpty(text)) {
+						} else if(i == 0) {
 	
 							text += args[i].ToString();
 	

@@ -687,7 +687,7 @@ namespace Cross.Android.Ad {
 				}
 				
 				// 広告なし
-				if(!isAd && LoadEvent != null) {
+				if(!isAd && LoadEvent != null && (adType == AdType.Rectangle || adType == AdType.Dialog)) {
 					
 					LoadEvent(false);
 					
@@ -1418,7 +1418,7 @@ namespace Cross.Android.Ad {
 				} else {
 					
 					// 広告取得
-					adAndroidJavaObject = new AdController.ObveZa(adType);
+					if(adAndroidJavaObject == null) adAndroidJavaObject = new AdController.ObveZa(adType);
 					
 					adTypeString += " : " + "ObveZa";
 					

@@ -135,6 +135,7 @@ namespace ObveZa.MonoBehaviour.More {
 					}
 					yield return null;
 				}
+				www.Dispose();
 			}
 		}
 		public void GetIcon(string icon, System.Action<Texture> SetIcon) {
@@ -166,6 +167,7 @@ namespace ObveZa.MonoBehaviour.More {
 					}
 					yield return null;
 				}
+				www.Dispose();
 			}
 		}
 	}
