@@ -42,7 +42,13 @@ public static class Program {
 			string[] w = line.Trim ().Split (new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 			if (w.Length == 0 || w[0].StartsWith ("#")) continue;
 			if (w[0] == "quit") break;
-			if (!Command (w)) Console.WriteLine ("? " + line);
+			bool known;
+			try {
+				known = Command (w);
+			} catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException) {
+				known = false;
+			}
+			if (!known) Console.WriteLine ("? " + line);
 		}
 		EngineLoop.Quit ();
 	}

@@ -98,7 +98,9 @@ public static class Scenes {
 		GameObject root = Obj ("UI Root", null);
 		GameObject cam = Obj ("Camera", root.transform);
 		cam.tag = "MainCamera";
-		cam.AddComponent<Camera> ().orthographicSize = 1f;
+		Camera camera = cam.AddComponent<Camera> ();
+		camera.orthographic = true;
+		camera.orthographicSize = 1f;
 		return root.transform;
 	}
 
@@ -485,7 +487,7 @@ public static class Scenes {
 		bm.bubbleBase = bubble;
 		GameObject particle = Obj ("ParticleBase", board.transform);
 		bm.particleBase = particle.AddComponent<ParticleSystem> ();
-		particle.AddComponent<Renderer> ();
+		particle.AddComponent<ParticleSystemRenderer> ();
 		bm.particleMaterials = new List<Material> ();
 		for (int i = 0; i < 29; i++) {
 			bm.particleMaterials.Add (new Material (Shader.Find ("Particles/Additive")) { name = "particle_" + (i + 1) });

@@ -13,7 +13,9 @@ public class AdTests : GameTest {
 
 	public AdTests () {
 		camera = new GameObject ("Camera");
-		camera.AddComponent<Camera> ().orthographicSize = Screen.height / 2;
+		Camera ui = camera.AddComponent<Camera> ();
+		ui.orthographic = true;
+		ui.orthographicSize = Screen.height / 2;
 		target = new GameObject ("AdTarget");
 		target.transform.localScale = new Vector3 (450, 90, 1);
 	}

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (Unity 4): Renderer, Material, Shader, Texture, Camera and Screen, as state; Camera maps screen to world linearly.
+// Stand-in for UnityEngine (Unity 4): Renderer, Material, Shader, Texture, Camera and Screen, as state; Camera maps screen to world linearly, orthographic or (the default) a 60 degree perspective.
 namespace UnityEngine {
 	public class Renderer : Component {
 		Material mat;
@@ -7,6 +7,8 @@ namespace UnityEngine {
 	}
 
 	public class MeshRenderer : Renderer { }
+
+	public class ParticleSystemRenderer : Renderer { }
 
 	public class Shader : Object {
 		public static Shader Find (string name) { return new Shader { name = name }; }
@@ -31,6 +33,7 @@ namespace UnityEngine {
 	}
 
 	public class Camera : Behaviour {
+		public bool orthographic;
 		public float orthographicSize = 1f;
 
 		public static Camera main {
@@ -47,16 +50,17 @@ namespace UnityEngine {
 			}
 		}
 
-		float UnitsPerPixel { get { return orthographicSize * 2f / Screen.height; } }
+		// in perspective a pixel spans more of the world the farther it is from the camera
+		float UnitsPerPixel (float depth) { return (orthographic ? orthographicSize : depth * (float)System.Math.Tan (System.Math.PI / 6)) * 2f / Screen.height; }
 
 		public Vector3 ScreenToWorldPoint (Vector3 p) {
 			Vector3 c = transform.position;
-			float k = UnitsPerPixel;
+			float k = UnitsPerPixel (p.z);
 			return new Vector3 (c.x + (p.x - Screen.width / 2f) * k, c.y + (p.y - Screen.height / 2f) * k, c.z + p.z);
 		}
 		public Vector3 WorldToScreenPoint (Vector3 p) {
 			Vector3 c = transform.position;
-			float k = UnitsPerPixel;
+			float k = UnitsPerPixel (p.z - c.z);
 			return new Vector3 ((p.x - c.x) / k + Screen.width / 2f, (p.y - c.y) / k + Screen.height / 2f, p.z - c.z);
 		}
 		public Vector3 WorldToViewportPoint (Vector3 p) {
