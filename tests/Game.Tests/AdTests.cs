@@ -98,10 +98,8 @@ public class AdTests : GameTest {
 		Assert.Empty (EngineLoop.Exceptions);
 	}
 
-	[Theory]
-	[InlineData (true, 1)]
-	[InlineData (false, 0)]
-	public void BackKeyShowsTheExitDialogWhosePositiveButtonQuitsWhenSet (bool applicationQuit, int quits) {
+	// The exit dialog placement, loaded through the AdMob dialog the table picks.
+	AdController ExitDialog (bool applicationQuit) {
 		Manager (Ad (AdSetting.Exit, 1, 100));
 		GameObject exit = new GameObject ("Exit");
 		exit.SetActive (false);
@@ -115,6 +113,14 @@ public class AdTests : GameTest {
 		exit.SetActive (true);
 		EngineLoop.Run (3);
 		Assert.True (dialog.IsLoaded);
+		return dialog;
+	}
+
+	[Theory]
+	[InlineData (true, 1)]
+	[InlineData (false, 0)]
+	public void BackKeyShowsTheExitDialogWhosePositiveButtonQuitsWhenSet (bool applicationQuit, int quits) {
+		AdController dialog = ExitDialog (applicationQuit);
 		Assert.Equal (1, Count ("com.obveza.ad.AdMobDialog.load(Manager, " + dialog.Id + ", dialog-unit_1)"));
 		Assert.Equal (0, Count ("AdMobDialog.show("));
 
@@ -127,18 +133,7 @@ public class AdTests : GameTest {
 	// Loaded online, the exit dialog stays the loaded one offline: the logs of its show answers do not replace it.
 	[Fact]
 	public void OfflineTheBackKeyShowsTheLoadedExitDialogEachTime () {
-		Manager (Ad (AdSetting.Exit, 1, 100));
-		GameObject exit = new GameObject ("Exit");
-		exit.SetActive (false);
-		AdController dialog = exit.AddComponent<AdController> ();
-		dialog.adType = AdController.AdType.Dialog;
-		dialog.adSetting = AdSetting.Exit;
-		dialog.show = false;
-		dialog.alertDialogEnglish = dialog.alertDialogJapanese = new AdController.AlertDialog (Cross.Android.R.drawable.ic_dialog_alert, "Bubble Bunny", "Quit?",
-			new AdController.AlertDialog.Button ("Yes", exit, "Positive", "yes"), new AdController.AlertDialog.Button ("", exit, "Neutral", ""), new AdController.AlertDialog.Button ("No", null, "", ""));
-		exit.SetActive (true);
-		EngineLoop.Run (3);
-		Assert.True (dialog.IsLoaded);
+		ExitDialog (false);
 		Application.internetReachability = NetworkReachability.NotReachable;
 		try {
 			Program.Command (new[] { "back" });
