@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 5 items 1, 2, 8, 9: start-up and save, lives and play lock, notifications, language.
+// Start-up and save, lives and play lock, notifications, language.
 public class StartupTests : GameTest, IDisposable {
 
 	string savedLocale = Environment.GetEnvironmentVariable ("LC_ALL");
