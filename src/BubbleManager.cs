@@ -504,7 +504,7 @@ public class BubbleManager : MonoBehaviour {
 		nextBubble.soundFlag = true;
 		nextBubble.indexX = -1;
 		nextBubble.indexY = -1;
-		SphereCollider col = nextBubble.transform.transform.GetComponent<SphereCollider>();
+		SphereCollider col = nextBubble.transform.GetComponent<SphereCollider>();
 		col.radius = nextBubbleRadius;
 
 		// 次に撃つ用バブルを生成
@@ -557,7 +557,7 @@ public class BubbleManager : MonoBehaviour {
 				bubbles[y, x].diamondSprite.gameObject.SetActive(false);
 			}
 
-			((SphereCollider)(bubbles[y, x].transform.GetComponent<SphereCollider>())).radius = 15f;
+			bubbles[y, x].transform.GetComponent<SphereCollider>().radius = 15f;
 			bubbleNum[bubbles[y, x].bubbleColor] += 1;
 			break;
 		case 'y':
@@ -1605,8 +1605,8 @@ public class BubbleManager : MonoBehaviour {
 		bubbles [y, x].indexY = y;
 		bubbles [y, x].diamondFlag = false;
 		
-		((SphereCollider)(bubbles [y, x].transform.GetComponent<SphereCollider>())).isTrigger = false;
-		((SphereCollider)(bubbles [y, x].transform.GetComponent<SphereCollider>())).radius = 20f;
+		bubbles [y, x].transform.GetComponent<SphereCollider>().isTrigger = false;
+		bubbles [y, x].transform.GetComponent<SphereCollider>().radius = 20f;
 
 		bubbles [y, x].ChangeBubbleColor(bInfection ? 20 : nextBubble.bubbleColor);
 		// 落下バブルの配置もしちゃおう
@@ -1959,7 +1959,7 @@ public class BubbleManager : MonoBehaviour {
 		if (!bubbles [y, x].breakCheckFlag) {
 			bubbles [y, x].breakCheckFlag = true;
 			if (bubbles [y, x].gameObject.activeSelf && !bubbles [y, x].releaseFlag) {
-				bubbleColor = bubbles[y, x].bubbleColor - (int)colorStoneIndex;
+				bubbleColor = bubbles[y, x].bubbleColor - colorStoneIndex;
 				if (bubbleColor >= -1 && bubbleColor <= normalBubbleNum - 1) {
 					if (breakColor == bubbleColor || bubbleColor == -1) {
 						bubbles[y, x].releaseFlag = true;
@@ -2026,7 +2026,7 @@ public class BubbleManager : MonoBehaviour {
 			bubbles [y, x].gameObject.layer = LayerMask.NameToLayer("FallBubble");
 			addScore(30);
 		} else {
-			bubbles[y, x].sprite.spriteName = spriteBreakStoneNames [bubbles [y, x].bubbleColor - (int)colorStoneIndex + 1];
+			bubbles[y, x].sprite.spriteName = spriteBreakStoneNames [bubbles [y, x].bubbleColor - colorStoneIndex + 1];
 			addScore(10);
 		}
 	}
@@ -2107,7 +2107,7 @@ public class BubbleManager : MonoBehaviour {
 			bubbles[y, x].releaseType = Bubble.Release.Normal;
 			bubbles [y, x].gameObject.layer = LayerMask.NameToLayer("FallBubble");
 			if (!SetSpechialBubbleFunc (x, y)) {
-				bubbleColor = bubbles[y, x].bubbleColor - (int)colorStoneIndex;
+				bubbleColor = bubbles[y, x].bubbleColor - colorStoneIndex;
 				if (bubbleColor >= -1 && bubbleColor <= normalBubbleNum - 1) {
 					stoneBubbles.Remove(bubbles[y, x]);
 				}
@@ -2122,7 +2122,7 @@ public class BubbleManager : MonoBehaviour {
 				bubbles[y, i].releaseType = Bubble.Release.Normal;
 				bubbles [y, i].gameObject.layer = LayerMask.NameToLayer("FallBubble");
 				if (!SetSpechialBubbleFunc (i, y)) {
-					bubbleColor = bubbles[y, i].bubbleColor - (int)colorStoneIndex;
+					bubbleColor = bubbles[y, i].bubbleColor - colorStoneIndex;
 					if (bubbleColor >= -1 && bubbleColor <= normalBubbleNum - 1) {
 						stoneBubbles.Remove(bubbles[y, i]);
 					}
@@ -2138,7 +2138,7 @@ public class BubbleManager : MonoBehaviour {
 				bubbles[i, x].releaseType = Bubble.Release.Normal;
 				bubbles [i, x].gameObject.layer = LayerMask.NameToLayer("FallBubble");
 				if (!SetSpechialBubbleFunc (x, i)) {
-					bubbleColor = bubbles[i, x].bubbleColor - (int)colorStoneIndex;
+					bubbleColor = bubbles[i, x].bubbleColor - colorStoneIndex;
 					if (bubbleColor >= -1 && bubbleColor <= normalBubbleNum - 1) {
 						stoneBubbles.Remove(bubbles[i, x]);
 					}
@@ -2219,8 +2219,8 @@ public class BubbleManager : MonoBehaviour {
 			bubbles [y, x].indexX = x;
 			bubbles [y, x].indexY = y;
 			bubbles [y, x].diamondFlag = false;
-			((SphereCollider)(bubbles [y, x].transform.GetComponent<SphereCollider>())).isTrigger = false;
-			((SphereCollider)(bubbles [y, x].transform.GetComponent<SphereCollider>())).radius = 20f;
+			bubbles [y, x].transform.GetComponent<SphereCollider>().isTrigger = false;
+			bubbles [y, x].transform.GetComponent<SphereCollider>().radius = 20f;
 			
 			// 落下バブルの配置もしちゃおう
 			fallBubbles [y, x].soundFlag = true;;

@@ -163,7 +163,7 @@ public class EventWindow : MonoBehaviour {
 			System.DateTime eend_dt = new System.DateTime(int.Parse(serverDateTime.dt_y), eend_m, eend_d);
 			if (eend_dt < dt) eend_dt = eend_dt.AddYears(1);
 			TimeSpan diff = (eend_dt - dt);
-			int day = (int)diff.Days; //日付(day)
+			int day = diff.Days; //日付(day)
 			int hour = day * 24 + eend_h - int.Parse(serverDateTime.dt_h); //時間(hour)
 			string ago = (MainManager.instance.GetLanguageIsJapanese())? "時間":" hours left";
 			if(hour>= 24) {

@@ -153,7 +153,7 @@ public class LoginBonus : MonoBehaviour
 		GameObject frame;
 		GameObject check;
 		GameObject filter;
-		int bonusTotalX = (int)items.Count / bonusTotalY;
+		int bonusTotalX = items.Count / bonusTotalY;
 		particleFlag = false;
 		if( continueFlag == 1 ) {
 			SaveData.instance.data.continueLoginTotal++;

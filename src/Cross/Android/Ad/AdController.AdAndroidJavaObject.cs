@@ -1266,7 +1266,7 @@ namespace Cross.Android.Ad {
 					
 					AdManager.AdInfomationData.adMob.dialog.adUnitId,
 					
-					(int)AdManager.AdInfomationData.adMob.dialog.size
+					AdManager.AdInfomationData.adMob.dialog.size
 					
 				);
 				
