@@ -2490,7 +2490,7 @@ public class BubbleManager : MonoBehaviour {
 				switch (i) {
 				case (int)Item.Bomb:
 					SaveData.instance.data.bombBubblePoint --;
-					BuyDiamondWindow.SendUserItemsData(14, 1, WorldManager.GetStageNumberAsServer(), 
+					BuyDiamondWindow.SendUserItemsData((int)BuyButton.Category.BombBubble, 1, WorldManager.GetStageNumberAsServer(), 
 					                                   0,
 					                                   SaveData.instance.data.bombBubblePoint + 1, 
 					                                   SaveData.instance.data.bombBubblePoint, 
@@ -2500,7 +2500,7 @@ public class BubbleManager : MonoBehaviour {
 					break;
 				case (int)Item.AllColor:
 					SaveData.instance.data.allColorBubblePoint --;
-					BuyDiamondWindow.SendUserItemsData(15, 1, WorldManager.GetStageNumberAsServer(), 
+					BuyDiamondWindow.SendUserItemsData((int)BuyButton.Category.AllColorBubble, 1, WorldManager.GetStageNumberAsServer(), 
 					                                   0,
 					                                   SaveData.instance.data.allColorBubblePoint + 1, 
 					                                   SaveData.instance.data.allColorBubblePoint, 
@@ -2510,7 +2510,7 @@ public class BubbleManager : MonoBehaviour {
 					break;
 				case (int)Item.SameColor:
 					SaveData.instance.data.sameColorBubblePoint --;
-					BuyDiamondWindow.SendUserItemsData(16, 1, WorldManager.GetStageNumberAsServer(), 
+					BuyDiamondWindow.SendUserItemsData((int)BuyButton.Category.SameColorBubble, 1, WorldManager.GetStageNumberAsServer(), 
 					                                   0,
 					                                   SaveData.instance.data.sameColorBubblePoint + 1, 
 					                                   SaveData.instance.data.sameColorBubblePoint, 

@@ -133,7 +133,7 @@ public class MainManager : MonoBehaviour
 
 	private void InitChancePoint ()
 	{
-		SaveData.instance.data.addChanceTimer -= (DateTime.Now.Ticks - SaveData.instance.data.logoutTime) / 10000000L;
+		SaveData.instance.data.addChanceTimer -= (DateTime.Now.Ticks - SaveData.instance.data.logoutTime) / TimeSpan.TicksPerSecond;
 		while (SaveData.instance.data.addChanceTimer < 0.0f) {
 			if (SaveData.instance.data.chancePoint < SaveData.instance.data.chanceMax) {
 				SaveData.instance.data.chancePoint++;
@@ -892,7 +892,7 @@ public class MainManager : MonoBehaviour
 	{
 		if (0.0f < SaveData.instance.data.playLockTimer) {
 			//時間経過分減らす
-			SaveData.instance.data.playLockTimer -= (DateTime.Now.Ticks - SaveData.instance.data.logoutTime) / 10000000L;
+			SaveData.instance.data.playLockTimer -= (DateTime.Now.Ticks - SaveData.instance.data.logoutTime) / TimeSpan.TicksPerSecond;
 			
 			//なってなかったらやる
 			if(SaveData.instance.data.playLockTimer <= 0.0f){
@@ -907,7 +907,7 @@ public class MainManager : MonoBehaviour
 			SaveData.instance.data.playLockTimer -= Time.deltaTime;
 			if (SaveData.instance.data.playLockTimer <= 0.0f) {
 				SaveData.instance.data.playLockTimer = -1.0f;
-				SaveData.instance.data.playLockStage += 50;
+				SaveData.instance.data.playLockStage += SaveData.playLockStageSpan;
 				
 				if(!sendTimePlayUnlockFlag) {
 					JsonOperation operation = JsonManager.Create ("https://api.example/bubble6web/rest/history/insertUserAction", 
@@ -921,7 +921,7 @@ public class MainManager : MonoBehaviour
 		} else if (SaveData.instance.data.playLockStage <= SaveData.instance.data.stageStars.Count && 
 		           SaveData.instance.data.playLockTimer < 0.0f && 
 		           SaveData.instance.data.stageStars.Count - SaveData.instance.data.playLockStage < 1) {
-			SaveData.instance.data.playLockTimer = 172800.0f;
+			SaveData.instance.data.playLockTimer = SaveData.playLockTime;
 		}
 	}
 }

@@ -82,7 +82,7 @@ public class ResultWindow : MonoBehaviour
 			Filter.gameObject.SetActive(true);
 		}
 
-		MainManager.instance.OpenInformationDialog(2);
+		MainManager.instance.OpenInformationDialog((int)MainManager.IncentiveParamsType.StageResultRate);
 
 	}
 	

@@ -237,19 +237,19 @@ public class SaveData : MonoBehaviour {
 
 	public void LoadStage()
 	{
-		listStage = oRMAccess.GetStageList(0);
+		listStage = oRMAccess.GetStageList((int)WorldManager.Mode.Normal);
 		for( int j = 0; j < listStage.Count; ++j ) {
 			instance.data.stageStars.Add(listStage[j].Stage_Data);
 		}
-		listStage = oRMAccess.GetStageList(1);
+		listStage = oRMAccess.GetStageList((int)WorldManager.Mode.Difficult);
 		for( int j = 0; j < listStage.Count; ++j ) {
 			instance.stageStarsData.difficult.Add(listStage[j].Stage_Data);
 		}
-		listStage = oRMAccess.GetStageList(2);
+		listStage = oRMAccess.GetStageList((int)WorldManager.Mode.Wednesday);
 		for( int j = 0; j < listStage.Count; ++j ) {
 			instance.stageStarsData.wednesday.Add(listStage[j].Stage_Data);
 		}
-		listStage = oRMAccess.GetStageList(3);
+		listStage = oRMAccess.GetStageList((int)WorldManager.Mode.Event1);
 		for( int j = 0; j < listStage.Count; ++j ) {
 			instance.stageStarsData.eventStage1.Add(listStage[j].Stage_Data);
 		}

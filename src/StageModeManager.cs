@@ -587,7 +587,7 @@ public class StageModeManager : GameManager
 			ContinueStarGauge();
 
 			// ユーザアイテムの更新があったらShopapiに必ず送る
-			BuyDiamondWindow.SendUserItemsData(3, 1, WorldManager.GetStageNumberAsServer(), restTouch - StageModeManager.STAR_3_NUM, SaveData.instance.data.continuePoint + 1, SaveData.instance.data.continuePoint, 0, SaveData.instance.data.diamondPoint, SaveData.instance.data.diamondPoint);
+			BuyDiamondWindow.SendUserItemsData((int)BuyButton.Category.ContinueTicket, 1, WorldManager.GetStageNumberAsServer(), restTouch - StageModeManager.STAR_3_NUM, SaveData.instance.data.continuePoint + 1, SaveData.instance.data.continuePoint, 0, SaveData.instance.data.diamondPoint, SaveData.instance.data.diamondPoint);
 		}
 		else
 		{
@@ -654,7 +654,7 @@ public class StageModeManager : GameManager
 			starBubbleWindow.openFlag = false;
 
 			// ユーザアイテムの更新があったらShopapiに必ず送る
-			BuyDiamondWindow.SendUserItemsData(11, 1, WorldManager.GetStageNumberAsServer(), restTouch, SaveData.instance.data.starBubblePoint + 1, SaveData.instance.data.starBubblePoint, 0, SaveData.instance.data.diamondPoint, SaveData.instance.data.diamondPoint);
+			BuyDiamondWindow.SendUserItemsData((int)BuyButton.Category.StarBubble, 1, WorldManager.GetStageNumberAsServer(), restTouch, SaveData.instance.data.starBubblePoint + 1, SaveData.instance.data.starBubblePoint, 0, SaveData.instance.data.diamondPoint, SaveData.instance.data.diamondPoint);
 		}
 		else
 		{
@@ -823,7 +823,7 @@ public class StageModeManager : GameManager
 		SaveData.instance.Save();
 
 		// ユーザアイテムの更新があったらShopapiに必ず送る
-		BuyDiamondWindow.SendUserItemsData(21, 2, WorldManager.GetStageNumberAsServer(), 1, SaveData.instance.data.diamondPoint - 1, SaveData.instance.data.diamondPoint, 0, 0, 0);
+		BuyDiamondWindow.SendUserItemsData((int)BuyButton.Category.Diamond_1, 2, WorldManager.GetStageNumberAsServer(), 1, SaveData.instance.data.diamondPoint - 1, SaveData.instance.data.diamondPoint, 0, 0, 0);
 	}
 
 
