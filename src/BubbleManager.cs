@@ -874,8 +874,7 @@ public class BubbleManager : MonoBehaviour {
 
 		swapFlag = true;
 		
-		int colorBuff = 0;
-		colorBuff = nextBubble.bubbleColor;
+		int colorBuff = nextBubble.bubbleColor;
 		nextBubble.ChangeBubbleColor(nextNextBubble.bubbleColor);
 		nextNextBubble.ChangeBubbleColor(colorBuff);
 		

@@ -188,8 +188,7 @@ public class MainManager : MonoBehaviour
 	{
 		operationList.Remove (operationList [0]);
 		if (operationList.Count > 0) {
-			JsonOperation operation = operationList [0];
-			operation.Start ();
+			operationList [0].Start ();
 		}
 	}
 
@@ -271,9 +270,7 @@ public class MainManager : MonoBehaviour
 	void LoadAdvertisementFlagSuccess ()
 	{
 		adList = adStatusOperation.GetJson<AdList> ();
-		AdList.Ad ad = null;
-
-		ad = GetAdFlag ((int)AdType.MoreGame);
+		AdList.Ad ad = GetAdFlag ((int)AdType.MoreGame);
 		if (ad != null) {
 			moreUrl = ad.string02;
 		}

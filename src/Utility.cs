@@ -26,8 +26,7 @@ public class Utility : Singleton<Utility> {
 	}
 
 	public static string DeviceId { get {
-			string deviceId = string.Empty;
-			deviceId = Cross.Android.UserData.DeviceId;
+			string deviceId = Cross.Android.UserData.DeviceId;
 			if (!string.IsNullOrEmpty (deviceId)) {
 				return deviceId;
 			}

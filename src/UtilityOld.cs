@@ -1212,13 +1212,11 @@ public class UtilityOld : MonoBehaviour
 	public static int IntegerExtract(string text) 
 	{ 
 		string result = string.Empty; 
-		char character; 
 		foreach (char ch in text) 
 		{ 
-			character = ch; 
-			if (0 <= character.CompareTo('0') && character.CompareTo('9') <= 0) 
+			if (0 <= ch.CompareTo('0') && ch.CompareTo('9') <= 0) 
 			{ 
-				result += character; 
+				result += ch; 
 			} 
 		} 
 		return result == string.Empty ? 0 : int.Parse (result); 

@@ -394,19 +394,15 @@ namespace Cross.Android.Ad {
 					
 				}
 				
-				var left = Vector3.zero;
+				var topLeft = new Vector3(target.transform.position.x - target.transform.lossyScale.x * 0.5f, target.transform.position.y + target.transform.lossyScale.y * 0.5f, target.transform.position.z);
 				
-				var right = Vector3.zero;
+				var bottomRight = new Vector3(target.transform.position.x + target.transform.lossyScale.x * 0.5f, target.transform.position.y - target.transform.lossyScale.y * 0.5f, target.transform.position.z);
 				
-				left = new Vector3(target.transform.position.x - target.transform.lossyScale.x * 0.5f, target.transform.position.y + target.transform.lossyScale.y * 0.5f, target.transform.position.z);
+				topLeft = camera.ViewportToScreenPoint(camera.WorldToViewportPoint(topLeft));
 				
-				right = new Vector3(target.transform.position.x + target.transform.lossyScale.x * 0.5f, target.transform.position.y - target.transform.lossyScale.y * 0.5f, target.transform.position.z);
+				bottomRight = camera.ViewportToScreenPoint(camera.WorldToViewportPoint(bottomRight));
 				
-				left = camera.ViewportToScreenPoint(camera.WorldToViewportPoint(left));
-				
-				right = camera.ViewportToScreenPoint(camera.WorldToViewportPoint(right));
-				
-				return new Square((int)left.x, (int)(Screen.height - left.y), (int)right.x, (int)(Screen.height - right.y));
+				return new Square((int)topLeft.x, (int)(Screen.height - topLeft.y), (int)bottomRight.x, (int)(Screen.height - bottomRight.y));
 				
 			}
 		}
