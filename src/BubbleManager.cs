@@ -898,7 +898,7 @@ public class BubbleManager : MonoBehaviour {
 	/// 補充生成ボール生成
 	/// </summary>
 	private void SupplementNextBubble() {
-		bool flag = false;	// nextBubbleButffの色とnextNextBubbleの色が違うかどうか
+		bool nextNextColorOnBoard = false;	// nextBubbleButffの色とnextNextBubbleの色が違うかどうか
 		if (!nextBubbleBuff.gameObject.activeSelf) {
 			nextBubbleBuff.gameObject.SetActive(true);
 		}
@@ -924,12 +924,12 @@ public class BubbleManager : MonoBehaviour {
 			if (bubbleNum[i] > 0) {
 				randColorList.Add(i);
 				if (nextNextBubble.bubbleColor == i) {
-					flag = true;
+					nextNextColorOnBoard = true;
 				}
 			}
 		}
 		nextBubbleBuff.ChangeBubbleColor(nextNextBubble.bubbleColor);
-		if (!flag && randColorList.Count > 0) {
+		if (!nextNextColorOnBoard && randColorList.Count > 0) {
 			nextBubbleBuff.ChangeBubbleColor(randColorList[Random.Range(0, randColorList.Count)]);
 		}
 		if (randColorList.Count > 0) {
@@ -949,8 +949,8 @@ public class BubbleManager : MonoBehaviour {
 
 		// シューター上のネクストバブル
 		bShoot = false;
-		bool flag1 = false;
-		bool flag2 = false;
+		bool buffColorOnBoard = false;
+		bool nextNextColorOnBoard = false;
 
 		if (nextBubbleBuff.gameObject.activeSelf) {
 			nextBubbleBuff.gameObject.SetActive(false);
@@ -971,22 +971,22 @@ public class BubbleManager : MonoBehaviour {
 			if (bubbleNum[i] > 0) {
 				randColorList.Add(i);
 				if (nextBubbleBuff.bubbleColor == i) {
-					flag1 = true;
+					buffColorOnBoard = true;
 				}
 				if (nextNextBubble.bubbleColor == i) {
-					flag2 = true;
+					nextNextColorOnBoard = true;
 				}
 			}
 		}
 
-		if (!flag1) {
+		if (!buffColorOnBoard) {
 			if (randColorList.Count > 0) {
 				nextBubble.ChangeBubbleColor(randColorList[Random.Range(0, randColorList.Count)]);
 			}
 		} else {
 			nextBubble.ChangeBubbleColor (nextBubbleBuff.bubbleColor);
 		}
-		if (!flag2 && randColorList.Count > 0) {
+		if (!nextNextColorOnBoard && randColorList.Count > 0) {
 			nextNextBubble.ChangeBubbleColor(randColorList[Random.Range(0, randColorList.Count)]);
 		}
 

@@ -3,7 +3,7 @@ using ObveZa.MonoBehaviour.WWW.Json;
 
 public class BuyDiamondWindow : MonoBehaviour {
 	public const string UserItemsUrl = "https://api.example/bubble6web/rest/shop/insertUserItem";
-	const string shortMethodName = "OpenDiamondShopWindow";
+	const string shortageMethodName = "OpenDiamondShopWindow";
 	const string closeMethodName = "BuyStop";
 
 	public UISprite itemSprite;
@@ -23,7 +23,7 @@ public class BuyDiamondWindow : MonoBehaviour {
 		SaveData.Data data = SaveData.instance.data;
 		if (data.diamondPoint < button.price) {
 			gameObject.SetActive (false);
-			button.target.SendMessage (shortMethodName);
+			button.target.SendMessage (shortageMethodName);
 			return;
 		}
 		int diamondBefore = data.diamondPoint;

@@ -88,7 +88,7 @@ public class LoginBonus : MonoBehaviour
 		loginBonusLogoFade = false;
 		window.Init ();
 
-		loginBonusOperation	= JsonManager.Create ("https://lb2.example/bubble6web/rest/user/checkUtil", LoginBonusFlagSuccess, LoginBonusFlaggFailure, 
+		loginBonusOperation	= JsonManager.Create ("https://lb2.example/bubble6web/rest/user/checkUtil", LoginBonusFlagSuccess, LoginBonusFlagFailure, 
 							                  "device_id" , Global.deviceId,
 		                      "country_code" , Global.country.ToLower());
 		loginBonusOperation.Start();
@@ -101,7 +101,7 @@ public class LoginBonus : MonoBehaviour
 			loginBonusLogo.alpha += Time.deltaTime;
 			if( loginBonusLogo.color.a >= 1.0f ) {
 				loginBonusLogoFade = false;
-				ResultFadeFinish();
+				LogoFadeFinish();
 			}
 		}
 	}
@@ -119,7 +119,7 @@ public class LoginBonus : MonoBehaviour
 		}
 	}
 	
-	private void LoginBonusFlaggFailure()
+	private void LoginBonusFlagFailure()
 	{
 	}
 
@@ -138,7 +138,7 @@ public class LoginBonus : MonoBehaviour
 		}
 	}
 
-	private void ResultFadeFinish()
+	private void LogoFadeFinish()
 	{
 		window.Open();
 		if(!particle.activeSelf && particleFlag)

@@ -20,7 +20,7 @@ public class ResultWindow : MonoBehaviour
 
 	public StageModeManager stageManager;
 
-	List<GameObject> startList = new List<GameObject>();
+	List<GameObject> starList = new List<GameObject>();
 
 	public float starDiray;
 	public float particleDiray;
@@ -103,14 +103,14 @@ public class ResultWindow : MonoBehaviour
 			starWaku.SetActive(false);
 		}
 		for(int i = 0; i < 3; ++i) {
-			startList.Add ((GameObject)Instantiate(starBase));
+			starList.Add ((GameObject)Instantiate(starBase));
 			pos = starBase.transform.localPosition;
 			pos.x = pos.x * (1-i);
-			startList[i].transform.parent = starBase.transform.parent;
-			startList[i].transform.localScale = starBase.transform.localScale;
-			startList[i].transform.localRotation = starBase.transform.localRotation;
-			startList[i].transform.localPosition = pos;
-			startList[i].name = "star_" + (i+1);
+			starList[i].transform.parent = starBase.transform.parent;
+			starList[i].transform.localScale = starBase.transform.localScale;
+			starList[i].transform.localRotation = starBase.transform.localRotation;
+			starList[i].transform.localPosition = pos;
+			starList[i].name = "star_" + (i+1);
 		}
 	}
 
@@ -119,12 +119,12 @@ public class ResultWindow : MonoBehaviour
 		if(starCount < stageManager.starTotal) {
 			starTimer += Time.deltaTime;
 			if( starTimer > starDiray) {
-				if(!startList[starCount].activeSelf) {
-					startList[starCount].SetActive(true);
+				if(!starList[starCount].activeSelf) {
+					starList[starCount].SetActive(true);
 				}
 
 				if( !SaveData.instance.data.muteFlag)
-				startList[starCount].GetComponentInChildren<AudioSource>().Play();
+				starList[starCount].GetComponentInChildren<AudioSource>().Play();
 				starCount++;
 				starTimer = 0;
 			}

@@ -89,9 +89,9 @@ public class UtilityOld : MonoBehaviour
 	// キー、データ名、参考文 
 	public static string GetJapanese (string key, string def) 
 	{ 
-		string id = System.Text.Encoding.Unicode.GetString (System.Convert.FromBase64String (PlayerPrefs.GetString (key))); 
-		if(string.IsNullOrEmpty(id)) return def; 
-		return id; 
+		string text = System.Text.Encoding.Unicode.GetString (System.Convert.FromBase64String (PlayerPrefs.GetString (key))); 
+		if(string.IsNullOrEmpty(text)) return def; 
+		return text; 
 	} 
 	//===================================================================================== 
 	// 当たり判定を全部消す 
@@ -1169,16 +1169,16 @@ public class UtilityOld : MonoBehaviour
 	//===================================================================================== 
 	public static GameObject CreateTextureMaterial(string name, GameObject parent) 
 	{ 
-		GameObject leftShutter = new GameObject(name); 
-		leftShutter.AddComponent<MeshRenderer>(); 
-		leftShutter.renderer.material = new Material(Shader.Find("Custom/UnlitAlpha")); 
-		leftShutter.renderer.material.mainTexture = null; 
-		leftShutter.transform.localScale = Vector3.one * 0.0001f; 
+		GameObject textureObject = new GameObject(name); 
+		textureObject.AddComponent<MeshRenderer>(); 
+		textureObject.renderer.material = new Material(Shader.Find("Custom/UnlitAlpha")); 
+		textureObject.renderer.material.mainTexture = null; 
+		textureObject.transform.localScale = Vector3.one * 0.0001f; 
 		if(parent != null) 
 		{ 
-			leftShutter.transform.parent = parent.transform; 
+			textureObject.transform.parent = parent.transform; 
 		} 
-		return leftShutter; 
+		return textureObject; 
 	} 
 	//===================================================================================== 
 	// UnlitAlphaのマテリアルを返す 
@@ -1192,7 +1192,7 @@ public class UtilityOld : MonoBehaviour
 	//===================================================================================== 
 	public static string GetTextFileToString( string pass ) 
 	{ 
-		string id = string.Empty; 
+		string text = string.Empty; 
 		//フォルダのパス 
 		FileInfo fil = new FileInfo( UnityEngine.Application.dataPath + "/" + pass ); 
 		//テキスト読み込む 
@@ -1200,11 +1200,11 @@ public class UtilityOld : MonoBehaviour
 		//一行づつ確認 
 		while( sr.Peek() != -1 ) { 
 			//一行づつ読み込む 
-			id += sr.ReadLine(); 
+			text += sr.ReadLine(); 
 		} 
 		//ファイルを閉じる 
 		sr.Close(); 
-		return id; 
+		return text; 
 	} 
 	//===================================================================================== 
 	// 文字列の中に数字があったら抜き出す 

@@ -11,7 +11,7 @@ namespace JALNEDOR
 
 		static readonly string[] Split = { ";", "," };
 		
-		public static void RequestPermissions(IRequestPermissionsEvent iRuntimePermissionsEvent, bool useDialog, string title, string message, string button, params Permission[] permissions)
+		public static void RequestPermissions(IRequestPermissionsEvent iRequestPermissionsEvent, bool useDialog, string title, string message, string button, params Permission[] permissions)
 		{
 			if (_instance == null)
 			{
@@ -21,7 +21,7 @@ namespace JALNEDOR
 				_instance = gameObject.AddComponent<RuntimePermissions>();
 			}
 
-			_instance._iRequestPermissionsEvent = iRuntimePermissionsEvent;
+			_instance._iRequestPermissionsEvent = iRequestPermissionsEvent;
 
 			List<Permission> permissionsList = new List<Permission>(permissions);
 			for (int i = 0, length = permissionsList.Count; i < length; i++)

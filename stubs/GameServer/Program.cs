@@ -152,12 +152,12 @@ static class Program {
 			}
 			bool known = lastBonus.TryGetValue (device, out DateTime last);
 			int bonus = !known || last < now.Date ? 1 : 0;
-			int renzoku = bonus == 1 && known && last == now.Date.AddDays (-1) ? 1 : 0;
+			int consecutive = bonus == 1 && known && last == now.Date.AddDays (-1) ? 1 : 0;
 			if (bonus == 1) {
 				lastBonus[device] = now.Date;
 			}
-			summary = "bonus_flg " + bonus + " is_renzoku " + renzoku;
-			return new JsonObject { ["bonus_flg"] = bonus, ["is_renzoku"] = renzoku, ["eof"] = true };
+			summary = "bonus_flg " + bonus + " is_renzoku " + consecutive;
+			return new JsonObject { ["bonus_flg"] = bonus, ["is_renzoku"] = consecutive, ["eof"] = true };
 		case "/bubble6web/rest/battle/loadDateTime":
 			summary = now.ToString ("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
 			return new JsonObject {

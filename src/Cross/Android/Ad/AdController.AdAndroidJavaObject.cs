@@ -768,7 +768,7 @@ namespace Cross.Android.Ad {
 
 						if(args[i] == null) {
 							
-							text += i == 0 ? string.Empty : "_";
+							text += i == 0 ? string.Empty : Split;
 							
 						} else if(i == 0) {
 	
@@ -776,7 +776,7 @@ namespace Cross.Android.Ad {
 	
 						} else {
 						
-							text += "_" + args[i].ToString();
+							text += Split + args[i].ToString();
 							
 						}
 					}
@@ -835,7 +835,7 @@ namespace Cross.Android.Ad {
 
 						if(args[i] == null) {
 							
-							text += i == 0 ? string.Empty : "_";
+							text += i == 0 ? string.Empty : Split;
 							
 						} else if(i == 0) {
 	
@@ -843,7 +843,7 @@ namespace Cross.Android.Ad {
 	
 						} else {
 						
-							text += "_" + args[i].ToString();
+							text += Split + args[i].ToString();
 							
 						}
 					}
@@ -900,7 +900,7 @@ namespace Cross.Android.Ad {
 
 						if(args[i] == null) {
 							
-							text += i == 0 ? string.Empty : "_";
+							text += i == 0 ? string.Empty : Split;
 							
 						} else if(i == 0) {
 	
@@ -908,7 +908,7 @@ namespace Cross.Android.Ad {
 	
 						} else {
 						
-							text += "_" + args[i].ToString();
+							text += Split + args[i].ToString();
 							
 						}
 					}
@@ -950,7 +950,7 @@ namespace Cross.Android.Ad {
 
 						if(args[i] == null) {
 							
-							text += i == 0 ? string.Empty : "_";
+							text += i == 0 ? string.Empty : Split;
 							
 						} else if(i == 0) {
 	
@@ -958,7 +958,7 @@ namespace Cross.Android.Ad {
 	
 						} else {
 						
-							text += "_" + args[i].ToString();
+							text += Split + args[i].ToString();
 							
 						}
 					}
